@@ -1,0 +1,17 @@
+#region Using Directives
+
+
+#endregion
+
+namespace ZalvaVio_2
+{
+    class Messages
+    {
+        public static bool isRecordedMessage(int index)
+        {
+            // A recording length greater than 0 means a message is recorded.
+            bool b = Values.recordings[index] > 0 ? true : false;
+            return b;
+        }
+    }
+}
