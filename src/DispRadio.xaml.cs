@@ -58,7 +58,7 @@ namespace ZalvaVio_2
         public void setupConnect()
         {
             portsOpen.Items.Clear();
-            List<String> availablePorts = General.availablePorts();
+            String[] availablePorts = General.availablePorts();
 
             foreach (string port in availablePorts)
             {

@@ -12,7 +12,7 @@ using System.Windows.Shapes;
 
 
 
-namespace PelvaNex
+namespace ZalvaVio_2
 {
     class Schedule
     {
