@@ -203,6 +203,7 @@ namespace ZalvaVio_2
             }
             ManualRecordZone.SelectedIndex = 0;
             autoRecordZone.SelectedIndex = 0; 
+            CustomMessage.SelectedIndex = 0;
         }
 
         //for miscellaneous operations 
