@@ -149,13 +149,13 @@ namespace ZalvaVio_2
         /// </summary>
         public static string dayOfWeek(int pos)
         {
-            if (pos == 0) return "Sun";
-            else if (pos == 1) return "Mon";
-            else if (pos == 2) return "Tue";
-            else if (pos == 3) return "Wed";
-            else if (pos == 4) return "Thu";
-            else if (pos == 5) return "Fri";
-            else if (pos == 6) return "Sat";
+            if (pos == 0) return "Mon";
+            else if (pos == 1) return "Tue";
+            else if (pos == 2) return "Wed";
+            else if (pos == 3) return "Thu";
+            else if (pos == 4) return "Fri";
+            else if (pos == 5) return "Sat";
+            else if (pos == 6) return "Sun";
             else if (pos == 7) return "Hol";
 
             return "?";
