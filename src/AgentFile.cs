@@ -525,9 +525,7 @@ namespace ZalvaVio_2
             string path = "";
             String path1 = System.IO.Path.GetTempPath();
 
-            // The result stays No, so only the No branch runs and saveSettings is never called
-            // here.
-            MessageBoxResult result = MessageBoxResult.No;
+            MessageBoxResult result = System.Windows.MessageBox.Show("Would you like to save this configuration for future use? If you do not save the configuration file and you close the program, then any changes you have made will be lost.", "Save Configuration Comfirmation", MessageBoxButton.YesNo, MessageBoxImage.Question);
 
             if (!System.IO.Directory.Exists(path1 + "Lookout"))
             {

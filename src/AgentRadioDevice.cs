@@ -1001,6 +1001,7 @@ namespace ZalvaVio_2
                 }
                 catch
                 {
+                    k = 1;
                     Global.sending = false;
                     disconnect();
                     System.Windows.MessageBox.Show((System.Windows.Window)radio, "All settings failed to send to your device.", "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
@@ -1091,6 +1092,7 @@ namespace ZalvaVio_2
                 }
                 catch
                 {
+                    j = 0;
                     Global.receiving = false;
                     disconnect();
                     System.Windows.MessageBox.Show((System.Windows.Window)radio, "Your device settings failed to load correctly.", "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
