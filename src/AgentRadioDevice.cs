@@ -50,6 +50,7 @@ namespace ZalvaVio_2
         {
             worker.CancelAsync();
             connectAttempts = 1;
+            i = 0;
             Global.connecting = false;
             disconnect();
             System.Windows.MessageBox.Show((System.Windows.Window)radio, message, "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
@@ -75,7 +76,8 @@ namespace ZalvaVio_2
                     if (cancelWorkerCheck()) return;
                     // A read that finds no byte within ReadTimeout (5000 ms) throws. That throw
                     // counts as one failed attempt in the catch below. i is left unchanged there,
-                    // so the next loop keeps filling the same slot.
+                    // so the next loop keeps filling the same slot; finishConnectionAttempt resets
+                    // it, so the next connect sends the request byte again.
                     message[i] = (byte)port.BaseStream.ReadByte();
                     if (cancelWorkerCheck()) return;
                     if (i == 6)
@@ -980,7 +982,7 @@ namespace ZalvaVio_2
                         // k is reset to 1 on both the success and the failure path, so the next
                         // send starts with the command again.
                         k = 1;
-                        Global.receiving = false;
+                        Global.sending = false;
                         if (temp == Global.finished)
                         {
                             setDisplay(3);

@@ -85,6 +85,7 @@ namespace ZalvaVio_2
         {
             worker.CancelAsync();
             connectAttempts = 1;
+            i = 0;
             Global.connecting = false;
             disconnect();
             MessageBox.Show(radio, message, "Connection Failed", MessageBoxButton.OK, MessageBoxImage.Information);
@@ -1166,6 +1167,7 @@ namespace ZalvaVio_2
                     if (k == 1042)//data done being sent, sequence - 1042 bytes sent
                     {
                         k = 1;
+                        Global.sending = false;
                         if (response == Global.finished)
                         {
                             setDisplay(3);//connected
@@ -1319,10 +1321,10 @@ namespace ZalvaVio_2
                 if (Global.recording)
                 {
                     // Recording is checked on every tick against the time it started. Once more
-                    // than 16 seconds have passed, the zone is marked as recorded and recording is
+                    // than 15 seconds have passed, the zone is marked as recorded and recording is
                     // stopped.
                     DateTime temp = DateTime.Now;
-                    temp = temp.Subtract(new TimeSpan(0, 0, 16));
+                    temp = temp.Subtract(new TimeSpan(0, 0, 15));
                     if (temp.CompareTo(start) > 0)
                     {
                         int iteration;

@@ -87,7 +87,7 @@ namespace ZalvaVio_2
         /// </summary>
         public void finishConnectionAttempt(string message)
         {
-            worker.CancelAsync(); connectAttempts = 1;
+            worker.CancelAsync(); connectAttempts = 1; i = 0;
             Global.connecting = false;
             disconnect();
             MessageBox.Show(radio, message, "Connection Failed", 
@@ -130,7 +130,7 @@ namespace ZalvaVio_2
 
                     // Throws after the 5 second ReadTimeout if the device is silent. The catch
                     // then counts the failure. i is not advanced, so the retry reads into the same
-                    // slot.
+                    // slot; finishConnectionAttempt resets it for the next connect.
                     message[i] = (byte) port.BaseStream.ReadByte();
 
                     if (cancelWorkerCheck())
@@ -1308,7 +1308,7 @@ namespace ZalvaVio_2
                     if (k == 1344)
                     {
                         k = 1;
-                        Global.receiving = false;
+                        Global.sending = false;
 
                         // Only the reply to step 1344 decides success. Earlier replies are read
                         // but not checked.
