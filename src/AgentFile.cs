@@ -446,12 +446,12 @@ namespace ZalvaVio_2
             b = b + "Remote access mode is " + remoteControl + "\r\n";
 
             if (Values.sysval[4] == 0x00) b = b + "Remote access mode is turned Off\r\n";
-            else b = b + "Extra alarm broadcasts: " + remoteControl + "\r\n";
+            else b = b + "Extra alarm broadcasts: " + Values.sysval[5] + "\r\n";
 
             string security = "";
-            if (Values.sysval[4] == 0x00) security = "Off";
-            else if (Values.sysval[4] == 0x01) security = "Password Protection";
-            else if (Values.sysval[4] == 0x02) security = "Full Protection";
+            if (Values.sysval[6] == 0x00) security = "Off";
+            else if (Values.sysval[6] == 0x01) security = "Password Protection";
+            else if (Values.sysval[6] == 0x02) security = "Full Protection";
             b = b + "Password security: " + security + "\r\n";
 
             string id1 = Values.sysval[7].ToString();
@@ -551,15 +551,13 @@ namespace ZalvaVio_2
                 sw.Close();
             }
 
-            // The printer picked in this dialog is not passed to PrinterDocument, so printing goes
-            // to the default printer.
             System.Windows.Forms.PrintDialog pd = new System.Windows.Forms.PrintDialog();
 
             if (pd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 StreamReader sr = new StreamReader(path);
 
-                PrinterDocument pr = new PrinterDocument(sr);
+                PrinterDocument pr = new PrinterDocument(sr, pd.PrinterSettings);
                 pr.print();
                 
             }

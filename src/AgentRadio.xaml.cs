@@ -855,7 +855,7 @@ namespace ZalvaVio_2
                 
 
             }
-
+            if (!e.Cancel) file.saveExit();
         }
 
         //for use with the serialtimeout, for when it actually exxpires

@@ -344,8 +344,8 @@ namespace ZalvaVio_2
         public void importSettings()
         {
 
-            // Reads the .lps layout, which has no schedule block. Gain follows directly after the
-            // 28 holiday values, and Values.schedule is left as it was.
+            // Reads the .lps layout: system values, holidays, then the 8 x 48 schedule. Values.gain
+            // is left as it was.
             OpenFileDialog OpenFileDialog = new OpenFileDialog();
             OpenFileDialog.Title = "Please select a valid settings file to load";
             OpenFileDialog.Filter = "Lookout DOS Settings|*.lps";
@@ -381,12 +381,12 @@ namespace ZalvaVio_2
                     for (int i = 0; i < 28; i++)
                         Values.holidays[i] = Convert.ToByte(sr.ReadLine());
 
-                    // Read gain
+                    // Read schedule
                     for (int i = 0; i < 8; i++)
                     {
                         for (int j = 0; j < 48; j++)
                         {
-                            Values.gain[i, j] = Convert.ToByte(sr.ReadLine());
+                            Values.schedule[i, j] = Convert.ToByte(sr.ReadLine());
                         }
                     }
 
@@ -499,12 +499,12 @@ namespace ZalvaVio_2
             content += "Remote access mode is " + remote + "\r\n";
 
             if (Values.sysval[4] == 0) content += "Remote access mode is turned Off\r\n";
-            else content += "Extra alarm broadcasts: " + remote + "\r\n";
+            else content += "Extra alarm broadcasts: " + Values.sysval[5] + "\r\n";
 
             string security = "";
-            if (Values.sysval[4] == 0) security = "Off";
-            else if (Values.sysval[4] == 1) security = "Password Protection";
-            else if (Values.sysval[4] == 2) security = "Full Protection";
+            if (Values.sysval[6] == 0) security = "Off";
+            else if (Values.sysval[6] == 1) security = "Password Protection";
+            else if (Values.sysval[6] == 2) security = "Full Protection";
             content += "Password security: " + security + "\r\n";
 
             // Identification number
@@ -602,7 +602,7 @@ namespace ZalvaVio_2
             // Read the saved temp file
             StreamReader sr = new StreamReader(fileName);
             // The reader stays open for the PrinterDocument, so it is not closed here.
-            PrinterDocument document = new PrinterDocument(sr);
+            PrinterDocument document = new PrinterDocument(sr, dialog.PrinterSettings);
 
             // Send file to printer
             document.print();

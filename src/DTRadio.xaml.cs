@@ -549,7 +549,7 @@ namespace ZalvaVio_2 {
             int[] house_message_intervals = { 8, 12, 24, 48, 96 };
             // The interval is stored as twice the listed minutes, so it is halved before matching.
             // Example: a stored 48 selects "24".
-            General.variableComboCheck(house_message_interval / 2, house_message_intervals, house_interval);
+            General.variableComboCheckStrict(house_message_interval / 2, house_message_intervals, house_interval);
 
             int start = Values.sysval[16];
             int end = Values.sysval[17];
@@ -900,6 +900,7 @@ namespace ZalvaVio_2 {
                     file.saveSettings();
                 }
             }
+            if (!e.Cancel) file.saveExit();
         }
 
         public bool isClickedRecently() {
@@ -1708,10 +1709,12 @@ namespace ZalvaVio_2 {
         }
 
         private void house_interval_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-            ComboBoxItem cbi = (ComboBoxItem)(house_interval.Items[house_interval.SelectedIndex]);
-            // Changing the interval always stores a non-zero value, which switches house messages
-            // on even if the on/off combo still reads Off.
-            Values.sysval[15] = (byte)(Convert.ToInt32(cbi.Content) * 2);
+            // Only an active house message has its interval rewritten, so choosing an interval
+            // while it is off keeps 0.
+            if (Values.sysval[15] > 0) {
+                ComboBoxItem cbi = (ComboBoxItem)(house_interval.Items[house_interval.SelectedIndex]);
+                Values.sysval[15] = (byte)(Convert.ToInt32(cbi.Content) * 2);
+            }
         }
 
         private void house_start_SelectionChanged(object sender, SelectionChangedEventArgs e) {

@@ -564,15 +564,15 @@ namespace ZalvaVio_2
             if (Values.sysval[4] == 0)
                 the_file += "Remote access mode is turned Off\r\n";
             else
-                the_file += "Extra alarm broadcasts: " + remote_access + "\r\n";
+                the_file += "Extra alarm broadcasts: " + Values.sysval[5] + "\r\n";
 
 
             string password = "";
-            if (Values.sysval[4] == 0)
+            if (Values.sysval[6] == 0)
                 password = "Off";
-            else if (Values.sysval[4] == 1)
+            else if (Values.sysval[6] == 1)
                 password = "Password Protection";
-            else if (Values.sysval[4] == 2)
+            else if (Values.sysval[6] == 2)
                 password = "Full Protection";
 
             the_file += "Password security: " + password + "\r\n";
@@ -664,7 +664,7 @@ namespace ZalvaVio_2
             if (dialog.ShowDialog () == System.Windows.Forms.DialogResult.OK)
             {
                 StreamReader sr = new StreamReader (location);
-                PrinterDocument lprnDoc = new PrinterDocument (sr);
+                PrinterDocument lprnDoc = new PrinterDocument (sr, dialog.PrinterSettings);
                 lprnDoc.print ();
             }
         }

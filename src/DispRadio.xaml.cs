@@ -1045,7 +1045,7 @@ namespace ZalvaVio_2
             int[] times_available = { 8, 12, 24, 48, 96 };
 
             // The interval is stored doubled: 48 stands for 24 and selects the "24" item.
-            General.variableComboCheck(tempJamHours / 2, times_available, house_interval);
+            General.variableComboCheckStrict(tempJamHours / 2, times_available, house_interval);
 
             int jamTimeStart = Values.sysval[16];
             int jamTimeEnd = Values.sysval[17];
@@ -1471,6 +1471,7 @@ namespace ZalvaVio_2
                     }
                 }
             }
+            if (!e.Cancel) file.saveExit();
         }
 
         /**********************************************/
@@ -2767,8 +2768,13 @@ namespace ZalvaVio_2
 
         private void house_interval_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ComboBoxItem temp = (ComboBoxItem)house_interval.Items[house_interval.SelectedIndex];
-            Values.sysval[15] = (byte)((Convert.ToInt32(temp.Content) * 2));
+            // Only an active house message has its interval rewritten, so choosing an interval
+            // while it is off keeps 0.
+            if (Values.sysval[15] > 0)
+            {
+                ComboBoxItem temp = (ComboBoxItem)house_interval.Items[house_interval.SelectedIndex];
+                Values.sysval[15] = (byte)((Convert.ToInt32(temp.Content) * 2));
+            }
         }
 
         private void house_start_SelectionChanged(object sender, SelectionChangedEventArgs e)

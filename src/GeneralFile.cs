@@ -129,7 +129,7 @@ namespace ZalvaVio_2
                 {
                     StreamReader sr = new StreamReader(openFileDialog4.FileName);
 
-                    PrinterDocument pr = new PrinterDocument(sr);
+                    PrinterDocument pr = new PrinterDocument(sr, pd.PrinterSettings);
                     pr.print();
                 }
             }
@@ -149,7 +149,7 @@ namespace ZalvaVio_2
                 {
                     StreamReader sr = new StreamReader(openFileDialog4.FileName);
 
-                    PrinterDocument pr = new PrinterDocument(sr);
+                    PrinterDocument pr = new PrinterDocument(sr, pd.PrinterSettings);
                     pr.print();
                 }
             }
@@ -169,7 +169,7 @@ namespace ZalvaVio_2
                 {
                     StreamReader sr = new StreamReader(openFileDialog4.FileName);
 
-                    PrinterDocument pr = new PrinterDocument(sr);
+                    PrinterDocument pr = new PrinterDocument(sr, pd.PrinterSettings);
                     pr.print();
                 }
             }

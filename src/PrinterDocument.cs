@@ -19,10 +19,11 @@ namespace ZalvaVio_2
         PrintDocument doc;
         Font font = new Font("Arial", 10);
 
-        public PrinterDocument(StreamReader toPrint)
+        public PrinterDocument(StreamReader toPrint, PrinterSettings settings)
         {
             file = toPrint;
             doc = new PrintDocument();
+            doc.PrinterSettings = settings;
             doc.PrintPage += new PrintPageEventHandler(printHandler);
         }
 
