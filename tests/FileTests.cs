@@ -8,16 +8,12 @@ namespace ZalvaVio_2
 {
     public class FileTests
     {
-        static string[] ReportLines(Func<string> buildConfig)
+        static void ShowsSecurityAndBroadcasts(Func<string> buildConfig)
         {
             Values.sysval[4] = 1;
             Values.sysval[5] = 3;
             Values.sysval[6] = 2;
-            return buildConfig().Split(new[] { "\r\n" }, StringSplitOptions.None);
-        }
-
-        static void ShowsSecurityAndBroadcasts(string[] lines)
-        {
+            string[] lines = buildConfig().Split(new[] { "\r\n" }, StringSplitOptions.None);
             Assert.Contains("Extra alarm broadcasts: 3", lines);
             Assert.Contains("Password security: Full Protection", lines);
         }
@@ -26,21 +22,21 @@ namespace ZalvaVio_2
         public void AgentReportShowsTheSecurityModeAndBroadcastCount()
         {
             Values.setupAgentValues();
-            ShowsSecurityAndBroadcasts(ReportLines(new AgentFile().buildConfig));
+            ShowsSecurityAndBroadcasts(new AgentFile().buildConfig);
         }
 
         [Fact]
         public void DTReportShowsTheSecurityModeAndBroadcastCount()
         {
             Values.setupDTValues();
-            ShowsSecurityAndBroadcasts(ReportLines(new DTFile().buildConfig));
+            ShowsSecurityAndBroadcasts(new DTFile().buildConfig);
         }
 
         [Fact]
         public void DispReportShowsTheSecurityModeAndBroadcastCount()
         {
             Values.setupDispValues();
-            ShowsSecurityAndBroadcasts(ReportLines(new DispFile().buildConfig));
+            ShowsSecurityAndBroadcasts(new DispFile().buildConfig);
         }
 
         // Fills every saved array with values that differ from their neighbours, calls saveExit
