@@ -350,12 +350,14 @@ namespace ZalvaVio_2
                     if (status == Global.spaceEmpty)
                     {
                         setDisplay(8);
+                        Global.messaging = false;
                         radio.autoButtons();
                         System.Windows.MessageBox.Show("You cannot record a message, because you have no space left on your voice recording chip.", "No Recording Space Left", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                     }
                     else if (status == Global.messageExists)
                     {
                         setDisplay(8);
+                        Global.messaging = false;
                         radio.autoButtons();
                         System.Windows.MessageBox.Show("You cannot record a message, because a message already exists for this zone.", "Message Already Exists", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                     }
@@ -401,12 +403,14 @@ namespace ZalvaVio_2
                     if (status == Global.spaceEmpty)
                     {
                         setDisplay(8);
+                        Global.messaging = false;
                         radio.customButtons();
                         System.Windows.MessageBox.Show("You cannot record a message, because you have no space left on your voice recording chip.", "No Recording Space Left", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                     }
                     else if (status == Global.messageExists)
                     {
                         setDisplay(8);
+                        Global.messaging = false;
                         radio.customButtons();
                         System.Windows.MessageBox.Show("You cannot record a message, because a message already exists for this zone.", "Message Already Exists", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                     }
@@ -1205,6 +1209,9 @@ namespace ZalvaVio_2
                         {
                             Global.connected = false;
                             disconnect();
+                            radio.autoButtons();
+                            radio.customButtons();
+                            radio.preButtons();
                             System.Windows.MessageBox.Show((System.Windows.Window)radio, "Your device disconnected due to inactivity or because you switched the key to the off position.", "Device Disconnected", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                         }
                         else if (status == Global.warning)

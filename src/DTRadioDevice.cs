@@ -467,12 +467,14 @@ namespace ZalvaVio_2
                     if (response == Global.spaceEmpty)
                     {
                         setDisplay(8);//idle/connected
+                        Global.messaging = false;
                         radio.autoButtons();
                         MessageBox.Show("You cannot record a message, because you have no space left on your voice recording chip.", "No Recording Space Left", MessageBoxButton.OK, MessageBoxImage.Information);
                     }
                     else if (response == Global.messageExists)
                     {
                         setDisplay(8);//idle/connected
+                        Global.messaging = false;
                         radio.autoButtons();
                         MessageBox.Show("You cannot record a message, because a message already exists for this zone.", "Message Already Exists", MessageBoxButton.OK, MessageBoxImage.Information);
                     }
@@ -520,12 +522,14 @@ namespace ZalvaVio_2
                     if (response == Global.spaceEmpty)
                     {
                         setDisplay(8);//idle/connected
+                        Global.messaging = false;
                         radio.customButtons();
                         MessageBox.Show("You cannot record a message, because you have no space left on your voice recording chip.", "No Recording Space Left", MessageBoxButton.OK, MessageBoxImage.Information);
                     }
                     else if (response == Global.messageExists)
                     {
                         setDisplay(8);//idle/connected
+                        Global.messaging = false;
                         radio.customButtons();
                         MessageBox.Show("You cannot record a message, because a message already exists for this zone.", "Message Already Exists", MessageBoxButton.OK, MessageBoxImage.Information);
                     }
@@ -1381,6 +1385,9 @@ namespace ZalvaVio_2
                         {
                             Global.connected = false;
                             disconnect();
+                            radio.autoButtons();
+                            radio.customButtons();
+                            radio.preButtons();
                             MessageBox.Show(radio, "Your device disconnected due to inactivity or because you switched the key to the off position.", "Device Disconnected", MessageBoxButton.OK, MessageBoxImage.Information);
                         }
                         else if (response == Global.warning)

@@ -518,6 +518,7 @@ namespace ZalvaVio_2
                     if (start == Global.spaceEmpty)
                     {
                         setDisplay(8);
+                        Global.messaging = false;
                         radio.autoButtons();
                         MessageBox.Show("You cannot record a message, because you have no space left on your voice recording chip.", 
                             "No Recording Space Left", MessageBoxButton.OK, MessageBoxImage.Information);
@@ -525,6 +526,7 @@ namespace ZalvaVio_2
                     else if (start == Global.messageExists)
                     {
                         setDisplay(8);
+                        Global.messaging = false;
                         radio.autoButtons();
                         MessageBox.Show("You cannot record a message, because a message already exists for this zone.", 
                             "Message Already Exists", MessageBoxButton.OK, MessageBoxImage.Information);
@@ -577,6 +579,7 @@ namespace ZalvaVio_2
                     if (start == Global.spaceEmpty)
                     {
                         setDisplay(8);
+                        Global.messaging = false;
                         radio.customButtons();
                         MessageBox.Show("You cannot record a message, because you have no space left on your voice recording chip.", 
                             "No Recording Space Left", MessageBoxButton.OK, MessageBoxImage.Information);
@@ -584,6 +587,7 @@ namespace ZalvaVio_2
                     else if (start == Global.messageExists)
                     {
                         setDisplay(8);
+                        Global.messaging = false;
                         radio.customButtons();
                         MessageBox.Show("You cannot record a message, because a message already exists for this zone.", 
                             "Message Already Exists", MessageBoxButton.OK, MessageBoxImage.Information);
@@ -1543,6 +1547,9 @@ namespace ZalvaVio_2
                         {
                             Global.connected = false;
                             disconnect();
+                            radio.autoButtons();
+                            radio.customButtons();
+                            radio.preButtons();
                             MessageBox.Show(radio, "Your device disconnected due to inactivity or because you switched the key to the off position.",
                                 "Device Disconnected", MessageBoxButton.OK, MessageBoxImage.Information);
                         }
