@@ -788,9 +788,9 @@ namespace ZalvaVio_2
                 }
                 catch
                 {
-                    // A -1 can never equal a byte status value, so the caller reports the send as
-                    // failed.
-                    result = -1;
+                    // A failed write or read ends the send at once: windowLoop's catch resets the
+                    // sequence and reports the failure.
+                    throw;
                 }
             }
             if (iteration > 50 && iteration < 79)
@@ -808,7 +808,7 @@ namespace ZalvaVio_2
                 }
                 catch
                 {
-                    result = -1;
+                    throw;
                 }
             }
             if (iteration > 78 && iteration < 463)
@@ -830,7 +830,7 @@ namespace ZalvaVio_2
                 }
                 catch
                 {
-                    result = -1;
+                    throw;
                 }
             }
             if (iteration > 462 && iteration < 658)
@@ -852,7 +852,7 @@ namespace ZalvaVio_2
                 }
                 catch
                 {
-                    result = -1;
+                    throw;
                 }
             }
             if (iteration == 658)
@@ -866,7 +866,7 @@ namespace ZalvaVio_2
                 }
                 catch
                 {
-                    result = -1;
+                    throw;
                 }
             }
             return result;

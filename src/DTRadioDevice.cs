@@ -911,7 +911,8 @@ namespace ZalvaVio_2
         }
 
         /// <summary>
-        /// Sends data to the device, returns the value the device responded with
+        /// Sends data to the device, returns the value the device responded with. A failed write or
+        /// read throws, so windowLoop ends the send at once.
         /// </summary>
         /// <param name="iteration"></param>
         public int sendData(int iteration)
@@ -933,7 +934,7 @@ namespace ZalvaVio_2
                 }
                 catch
                 {
-                    responseVal = 0;
+                    throw;
                 }
             }
 
@@ -952,7 +953,7 @@ namespace ZalvaVio_2
                 }
                 catch
                 {
-                    responseVal = 0;
+                    throw;
                 }
             }
 
@@ -995,7 +996,7 @@ namespace ZalvaVio_2
                 }
                 catch
                 {
-                    responseVal = 0;
+                    throw;
                 }
                 Debug.WriteLine(temp[0].ToString());
             }
@@ -1019,7 +1020,7 @@ namespace ZalvaVio_2
                 }
                 catch
                 {
-                    responseVal = 0;
+                    throw;
                 }
             }
 
@@ -1035,7 +1036,7 @@ namespace ZalvaVio_2
                 }
                 catch
                 {
-                    responseVal = 0;
+                    throw;
                 }
             }
 

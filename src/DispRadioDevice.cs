@@ -1004,11 +1004,12 @@ namespace ZalvaVio_2
         }
 
         /// <summary>
-        /// Sends the byte at position iteration and returns the device's one-byte reply, or 0 on
-        /// error. The send order differs from the read layout: 1–50 sysval, 51–78 holidays, 79–846
-        /// gain and schedule interleaved, 847–1266 messages, 1267–1314 analysis, 1315–1327 relays,
-        /// and 1328–1343 relay_times. At 1344 nothing is written and only the closing reply is
-        /// read. Alarms, errors, voltage and recordings are not sent.
+        /// Sends the byte at position iteration and returns the device's one-byte reply. An error
+        /// throws, so windowLoop ends the send at once. The send order differs from the read
+        /// layout: 1–50 sysval, 51–78 holidays, 79–846 gain and schedule interleaved, 847–1266
+        /// messages, 1267–1314 analysis, 1315–1327 relays, and 1328–1343 relay_times. At 1344
+        /// nothing is written and only the closing reply is read. Alarms, errors, voltage and
+        /// recordings are not sent.
         /// </summary>
         public int sendData(int iteration)
         {
@@ -1025,7 +1026,7 @@ namespace ZalvaVio_2
                         buff = (byte)port.BaseStream.ReadByte();
                     }
                 }
-                catch { buff = 0; }
+                catch { throw; }
             }
             else if (iteration < 79 && iteration > 50)
             {
@@ -1038,7 +1039,7 @@ namespace ZalvaVio_2
                         buff = (byte)port.BaseStream.ReadByte();
                     }
                 }
-                catch { buff = 0; }
+                catch { throw; }
             }
             else if (iteration < 847 && iteration > 78)
             {
@@ -1065,7 +1066,7 @@ namespace ZalvaVio_2
                             buff = (byte)port.BaseStream.ReadByte();
                         }
                     }
-                    catch { buff = 0; }
+                    catch { throw; }
                 }
                 else
                 {
@@ -1088,7 +1089,7 @@ namespace ZalvaVio_2
                             buff = (byte)port.BaseStream.ReadByte();
                         }
                     }
-                    catch { buff = 0; }
+                    catch { throw; }
                 }
             }
             else if (iteration < 1267 && iteration > 846)
@@ -1106,7 +1107,7 @@ namespace ZalvaVio_2
                         buff = (byte)port.BaseStream.ReadByte();
                     }
                 }
-                catch { buff = 0; }
+                catch { throw; }
             }
             else if (iteration < 1315 && iteration > 1266)
             {
@@ -1123,7 +1124,7 @@ namespace ZalvaVio_2
                         buff = (byte)port.BaseStream.ReadByte();
                     }
                 }
-                catch { buff = 0; }
+                catch { throw; }
             }
             else if (iteration < 1328 && iteration > 1314)
             {
@@ -1136,7 +1137,7 @@ namespace ZalvaVio_2
                         buff = (byte)port.BaseStream.ReadByte();
                     }
                 }
-                catch { buff = 0; }
+                catch { throw; }
             }
             else if (iteration < 1344 && iteration > 1327)
             {
@@ -1153,7 +1154,7 @@ namespace ZalvaVio_2
                         buff = (byte)port.BaseStream.ReadByte();
                     }
                 }
-                catch { buff = 0; }
+                catch { throw; }
             }
             else if (iteration == 1344)
             {
@@ -1166,7 +1167,7 @@ namespace ZalvaVio_2
                         buff = (byte)port.BaseStream.ReadByte();
                     }
                 }
-                catch { buff = 0; }
+                catch { throw; }
             }
             return buff;
         }
