@@ -1536,7 +1536,7 @@ namespace ZalvaVio_2
                 if (!Global.connected) //no way to stop recording without usb connection
                 {
                     Global.recording = false;
-                    autoRecord.Content = "Record New Message";
+                    CustomRecord.Content = "Record New Message";
                     Global.messaging = false;
                     customButtons(); //visuals
                     preButtons();

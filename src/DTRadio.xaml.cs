@@ -1477,7 +1477,7 @@ namespace ZalvaVio_2 {
             else {
                 if (!Global.connected) {
                     Global.recording = false;
-                    autoRecord.Content = "Record New Message";
+                    CustomRecord.Content = "Record New Message";
                     Global.messaging = false;
                     customButtons();
                     preButtons();

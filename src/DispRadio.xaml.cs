@@ -2477,7 +2477,7 @@ namespace ZalvaVio_2
                 else
                 {
                     Global.recording = false;
-                    autoRecord.Content = "Record New Message";
+                    CustomRecord.Content = "Record New Message";
                     Global.messaging = false;
                     customButtons();
                     preButtons();
