@@ -14,10 +14,10 @@ namespace ZalvaVio_2 {
         /// Images come from pack resources, so each file must be built into the assembly under
         /// res/.
         /// </summary>
-        BitmapImage agent = new BitmapImage(new Uri("pack://application:,,/res/agent.png"));
-        BitmapImage dt = new BitmapImage(new Uri("pack://application:,,/res/dt.png"));
-        BitmapImage disp = new BitmapImage(new Uri("pack://application:,,/res/disp.png"));
-        BitmapImage spy = new BitmapImage(new Uri("pack://application:,,/res/spy.png"));
+        BitmapImage agent = new BitmapImage(new Uri("pack://application:,,,/res/agent.png"));
+        BitmapImage dt = new BitmapImage(new Uri("pack://application:,,,/res/dt.png"));
+        BitmapImage disp = new BitmapImage(new Uri("pack://application:,,,/res/disp.png"));
+        BitmapImage spy = new BitmapImage(new Uri("pack://application:,,,/res/spy.png"));
 
         //Constructor
         public Home() {
@@ -38,7 +38,7 @@ namespace ZalvaVio_2 {
         //Sets the version on the UI.
         public void setVersion() {
             String ver = System.Windows.Application.ResourceAssembly.GetName().Version.ToString();
-            ver = ver.Substring(0, 3);
+            ver = ver.Substring(0, ver.IndexOf('.', ver.IndexOf('.') + 1));
             homeVersion.Text = "Version: " + ver;
         }
 
