@@ -51,9 +51,8 @@ namespace ZalvaVio_2
             saveFileDialog1.Filter = "Voltage History File (.vlt)|*.vlt";
             if (saveFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                StreamWriter sw = new StreamWriter(saveFileDialog1.FileName);
-                sw.WriteLine(s);
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(saveFileDialog1.FileName))
+                    sw.WriteLine(s);
                 System.Windows.MessageBox.Show("The file has been saved successfully.", "File Save Success", MessageBoxButton.OK, MessageBoxImage.Asterisk);
             }
 
@@ -105,9 +104,8 @@ namespace ZalvaVio_2
             saveFileDialog1.Filter = "Error Log File (.err)|*.err";
             if (saveFileDialog1.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                StreamWriter sw = new StreamWriter(saveFileDialog1.FileName);
-                sw.WriteLine(s);
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(saveFileDialog1.FileName))
+                    sw.WriteLine(s);
                 System.Windows.MessageBox.Show("The file has been saved successfully.", "File Save Success", MessageBoxButton.OK, MessageBoxImage.Asterisk);
             }
         }

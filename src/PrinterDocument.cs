@@ -29,8 +29,14 @@ namespace ZalvaVio_2
 
         public void print()
         {
-            doc.Print();
-            file.Close();
+            try
+            {
+                doc.Print();
+            }
+            finally
+            {
+                file.Close();
+            }
         }
 
         private void printHandler(Object sender, PrintPageEventArgs e)
