@@ -124,8 +124,8 @@ namespace ZalvaVio_2
 
                     if (num == 2 || num == 4)
                     {
-                       // For battery entries the zone byte holds the fractional part of the
-                       // voltage, printed after whole, so whole 12 and zone 4 give "12.4".
+                       // For battery entries the zone byte holds the hundredths of the voltage,
+                       // printed after whole with two digits, so whole 12 and zone 4 give "12.04".
                        voltage = zone;
                     }
 
@@ -145,9 +145,9 @@ namespace ZalvaVio_2
 
                     string batteryMessage = "";
                     if (num == 1) batteryMessage = "Device Powered Off (" + month + "/" + day + " - " + hour + ":" + minString + " - " + type + ")";
-                    else if (num == 2) batteryMessage = "Device Battery Dead (" + month + "/" + day + " - " + hour + ":" + minString + " - " + whole + "." + voltage + " Volts)";
+                    else if (num == 2) batteryMessage = "Device Battery Dead (" + month + "/" + day + " - " + hour + ":" + minString + " - " + whole + "." + voltage.ToString("00") + " Volts)";
                     else if (num == 3) batteryMessage = "Device Powered On (" + month + "/" + day + " - " + hour + ":" + minString + " - " + type + ")";
-                    else if (num == 4) batteryMessage = "Device Battery Low (" + month + "/" + day + " - " + hour + ":" + minString + " - " + whole + "." + voltage + " Volts)";
+                    else if (num == 4) batteryMessage = "Device Battery Low (" + month + "/" + day + " - " + hour + ":" + minString + " - " + whole + "." + voltage.ToString("00") + " Volts)";
 
                     s = (i + 1).ToString() + ". " + batteryMessage;
 

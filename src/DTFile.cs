@@ -138,7 +138,7 @@ namespace ZalvaVio_2
                     if (type == 2 || type == 4)
                     {
                         // For the battery types, typeValue is the part after the decimal point. It
-                        // is not padded, so high 12 and typeValue 5 print as "12.5".
+                        // is padded to two digits, so high 12 and typeValue 5 print as "12.05".
                         lowVolt = typeValue;
                     }
                     else if (type == 1)
@@ -155,9 +155,9 @@ namespace ZalvaVio_2
 
                     string description = "";
                     if(type == 1) description = "Device Powered Off (" + chan + "/" + year + " - " + hour + ":" + strMinutes + " - " + source + ")";
-                    else if(type == 2) description = "Device Battery Dead (" + chan + "/" + year + " - " + hour + ":" + strMinutes + " - " + high + "." + lowVolt + " Volts)";
+                    else if(type == 2) description = "Device Battery Dead (" + chan + "/" + year + " - " + hour + ":" + strMinutes + " - " + high + "." + lowVolt.ToString("00") + " Volts)";
                     else if(type == 3) description = "Device Powered On (" + chan + "/" + year + " - " + hour + ":" + strMinutes + " - " + source + ")";
-                    else if(type == 4) description = "Device Battery Low (" + chan + "/" + year + " - " + hour + ":" + strMinutes + " - " + high + "." + lowVolt + " Volts)";
+                    else if(type == 4) description = "Device Battery Low (" + chan + "/" + year + " - " + hour + ":" + strMinutes + " - " + high + "." + lowVolt.ToString("00") + " Volts)";
                     
                     line = (i + 1) + ". " + description;
 

@@ -166,9 +166,9 @@ namespace ZalvaVio_2
                         if (alarm_type == 2 ||
                             alarm_type == 4)
                         {
-                            // The voltage is printed as byte2, a dot, then byte3. For example, 12
-                            // and 4 give "12.4", and 12 and 45 give "12.45", because the fraction
-                            // is not padded.
+                            // The voltage is printed as byte2, a dot, then byte3 padded to two
+                            // digits. For example, 12 and 4 give "12.04", and 12 and 45 give
+                            // "12.45".
                             read_bat_byte = byte3;
                         }
                         else if (alarm_type == 1)
@@ -194,11 +194,11 @@ namespace ZalvaVio_2
                         if (alarm_type == 1)
                             message_string = "Device Powered Off (" + month + "/" + day + " - " + hour + ":" + min_string + " - " + cold_start_string + ")";
                         else if (alarm_type == 2)
-                            message_string = "Device Battery Dead (" + month + "/" + day + " - " + hour + ":" + min_string + " - " + byte2 + "." + read_bat_byte + " Volts)";
+                            message_string = "Device Battery Dead (" + month + "/" + day + " - " + hour + ":" + min_string + " - " + byte2 + "." + read_bat_byte.ToString ("00") + " Volts)";
                         else if (alarm_type == 3)
                             message_string = "Device Powered On (" + month + "/" + day + " - " + hour + ":" + min_string + " - " + cold_start_string + ")";
                         else if (alarm_type == 4)
-                            message_string = "Device Battery Low (" + month + "/" + day + " - " + hour + ":" + min_string + " - " + byte2 + "." + read_bat_byte + " Volts)";
+                            message_string = "Device Battery Low (" + month + "/" + day + " - " + hour + ":" + min_string + " - " + byte2 + "." + read_bat_byte.ToString ("00") + " Volts)";
 
                         alarm_string = (i + 1) + ". " + message_string;
                     }

@@ -36,9 +36,9 @@ namespace ZalvaVio_2
 
                 if (month == 0) break;
 
-                // The fraction is not padded, so 12 and 5 print as "12.5", unlike the setup
-                // report.
-                voltage = "Voltage Data (" + month + "/" + day + ", " + hour + ":" + minString + ", " + whole + "." + fraction + ")";
+                // The fraction is padded to two digits, so 12 and 5 print as "12.05", as in the
+                // setup report.
+                voltage = "Voltage Data (" + month + "/" + day + ", " + hour + ":" + minString + ", " + whole + "." + fraction.ToString("00") + ")";
                 s = s + (i + 1) + ". " + voltage + "\r\n";
             }
 
