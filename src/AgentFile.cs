@@ -276,18 +276,20 @@ namespace ZalvaVio_2
                 // The last line is the checksum, so it is left out of the count. The writer's
                 // WriteLine adds a final line break, which does not add an extra line.
                 int lines = File.ReadLines(openFileDialog4.FileName).Count() - 1;
-                byte chksum = 0x00;
+                byte chksum = 0x00, value;
+                bool numeric = true;
 
                 for (int i = 0; i < lines; i++)
                 {
-                    // A blank or non-numeric line throws here, and values above 255 are cut down
-                    // to their low byte before they are added.
-                    chksum += (byte)Convert.ToInt32(restore_file.ReadLine());
+                    // A blank, non-numeric or out-of-range line fails the check here, before the
+                    // second pass could throw on it.
+                    numeric &= byte.TryParse(restore_file.ReadLine(), out value);
+                    chksum += value;
                 }
 
                 // Nothing in Values changes until the checksum matches, so a rejected file leaves
                 // the current settings as they were.
-                if (restore_file.ReadLine() == chksum.ToString())
+                if (numeric && restore_file.ReadLine() == chksum.ToString())
                 {
                     // Rewinds to the first line; the reader's buffer must be dropped as well, or
                     // it would keep reading from where it left off.
@@ -335,14 +337,16 @@ namespace ZalvaVio_2
             {
                 StreamReader restore_file = new StreamReader(openFileDialog4.FileName);
                 int lines = File.ReadLines(openFileDialog4.FileName).Count() - 1;
-                byte chksum = 0x00;
+                byte chksum = 0x00, value;
+                bool numeric = true;
 
                 for (int i = 0; i < lines; i++)
                 {
-                    chksum += (byte)Convert.ToInt32(restore_file.ReadLine());
+                    numeric &= byte.TryParse(restore_file.ReadLine(), out value);
+                    chksum += value;
                 }
 
-                if (restore_file.ReadLine() == chksum.ToString())
+                if (numeric && restore_file.ReadLine() == chksum.ToString())
                 {
                     restore_file.BaseStream.Position = 0;
                     restore_file.DiscardBufferedData();

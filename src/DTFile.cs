@@ -281,18 +281,21 @@ namespace ZalvaVio_2
                 int length = File.ReadLines(OpenFileDialog.FileName).Count() - 1;
 
                 // Compute checksum
-                byte computedChk = 0;
-                // The (byte) cast keeps the low 8 bits of each value and the sum wraps, matching
-                // how the writer built the checksum. A line that is not an integer makes
-                // Convert.ToInt32 throw.
+                byte computedChk = 0, value;
+                bool numeric = true;
+                // The byte sum wraps, matching how the writer built the checksum. A line that is
+                // not a number from 0 to 255 marks the file as bad.
                 for (int i = 0; i < length; i++)
-                    computedChk += (byte)Convert.ToInt32(sr.ReadLine());
+                {
+                    numeric &= byte.TryParse(sr.ReadLine(), out value);
+                    computedChk += value;
+                }
 
                 // When EOF is returned, null is returned, so check that
                 string str = sr.ReadLine();
                 // An empty file gives length -1, so the loop is skipped and str is null. The
                 // comparison then fails and the file is reported as bad.
-                if (str == computedChk.ToString())
+                if (numeric && str == computedChk.ToString())
                 {
 
                     // Reset filestream to beginning
@@ -358,15 +361,19 @@ namespace ZalvaVio_2
                 int length = File.ReadLines(OpenFileDialog.FileName).Count() - 1;
 
                 // Compute checksum
-                byte computedChk = 0;
+                byte computedChk = 0, value;
+                bool numeric = true;
                 // Same checksum rule as loadSettings: the wrapped byte sum of every line but the
                 // last must equal the last line.
                 for (int i = 0; i < length; i++)
-                    computedChk += (byte)Convert.ToInt32(sr.ReadLine());
+                {
+                    numeric &= byte.TryParse(sr.ReadLine(), out value);
+                    computedChk += value;
+                }
 
                 // String at end of file is the checksum, so read that
                 string str = sr.ReadLine();
-                if (str == computedChk.ToString())
+                if (numeric && str == computedChk.ToString())
                 {
 
                     // Reset filestream to beginning
@@ -393,7 +400,7 @@ namespace ZalvaVio_2
                     System.Windows.MessageBox.Show("The file has been loaded successfully.", "File Load Success", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 }
                 else
-                    System.Windows.Forms.MessageBox.Show("The file you have selected has been tampered with.", "Bad Settings File", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    System.Windows.Forms.MessageBox.Show("The file you have selected has been tampered with.", "Bad Settings File", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 
                 sr.Close();
             }

@@ -339,16 +339,19 @@ namespace ZalvaVio_2
             if (file_dialog.ShowDialog () == System.Windows.Forms.DialogResult.OK)
             {
                 StreamReader config_file = new StreamReader (file_dialog.FileName);
-                // Counts all lines except the last one, which is taken to be the checksum. Each
-                // value line is read through Convert.ToInt32 and then truncated to a byte, so a
-                // value over 255 still adds into the sum here. It would then fail later in
-                // Convert.ToByte.
+                // Counts all lines except the last one, which is taken to be the checksum. A value
+                // line that is not a number from 0 to 255 marks the file as bad here, before any
+                // setting is overwritten.
                 int lines = File.ReadLines (file_dialog.FileName).Count () - 1;
-                byte chksum = 0;
+                byte chksum = 0, value;
+                bool numeric = true;
 
                 for (int i = 0; i < lines; i++)
-                    chksum += (byte) Convert.ToInt32 (config_file.ReadLine ());
-                if (config_file.ReadLine () == chksum.ToString ())
+                {
+                    numeric &= byte.TryParse (config_file.ReadLine (), out value);
+                    chksum += value;
+                }
+                if (numeric && config_file.ReadLine () == chksum.ToString ())
                 {
                     // Rewinds the stream for a second pass. The buffered data must be discarded
                     // too, or ReadLine would keep returning text left over from the first pass.
@@ -402,11 +405,15 @@ namespace ZalvaVio_2
             {
                 StreamReader config_file = new StreamReader (file_dialog.FileName);
                 int lines = File.ReadLines (file_dialog.FileName).Count () - 1;
-                byte chksum = 0;
+                byte chksum = 0, value;
+                bool numeric = true;
 
                 for (int i = 0; i < lines; i++)
-                    chksum += (byte)Convert.ToInt32 (config_file.ReadLine ());
-                if (config_file.ReadLine () == chksum.ToString ())
+                {
+                    numeric &= byte.TryParse (config_file.ReadLine (), out value);
+                    chksum += value;
+                }
+                if (numeric && config_file.ReadLine () == chksum.ToString ())
                 {
                     config_file.BaseStream.Position = 0;
                     config_file.DiscardBufferedData ();
