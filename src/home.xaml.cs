@@ -37,8 +37,7 @@ namespace ZalvaVio_2 {
 
         //Sets the version on the UI.
         public void setVersion() {
-            String ver = System.Windows.Application.ResourceAssembly.GetName().Version.ToString();
-            ver = ver.Substring(0, ver.IndexOf('.', ver.IndexOf('.') + 1));
+            String ver = System.Windows.Application.ResourceAssembly.GetName().Version.ToString(2);
             homeVersion.Text = "Version: " + ver;
         }
 
