@@ -490,7 +490,7 @@ namespace ZalvaVio_2
                 radio_type.SelectedIndex = 0;
 
             int dls = Values.sysval[45];
-            daylight_savings.IsChecked = (dls == 1) ? true : false;
+            daylight_savings.IsChecked = dls == 1;
             
             int housealarm = Values.sysval[15]; 
             int on_off;
@@ -1261,7 +1261,7 @@ namespace ZalvaVio_2
         {
             int value = 0;
             value = source;
-            byte endByte = (byte)1;
+            byte endByte = 1;
             // Key is 0 for the first message of a sequence, 1 for a middle one and 2 for the last.
             // A key of 0 goes out as 10, like a zero digit.
             endByte = (byte)key;
@@ -2149,7 +2149,7 @@ namespace ZalvaVio_2
                             // The zone index is the bit in the slot byte: On (index 0) sets it and
                             // Off clears it. Schedule.updateOnOff receives the changed byte
                             // together with the time range.
-                            q[zone] = (change == 0) ? true : false;
+                            q[zone] = change == 0;
                             byte[] d = new byte[1];
                             q.CopyTo(d, 0);
                             stored = d[0];
@@ -2167,7 +2167,7 @@ namespace ZalvaVio_2
                         for (int j = 0; j < 48; j++)
                         {
                             BitArray q = General.readByte(Values.schedule[i, j]);
-                            q[zone] = (change == 0) ? true : false;
+                            q[zone] = change == 0;
                             byte[] d = new byte[1];
                             q.CopyTo(d, 0);
                             stored = d[0];
@@ -2185,7 +2185,7 @@ namespace ZalvaVio_2
                         for (int j = 0; j < 48; j++)
                         {
                             BitArray q = General.readByte(Values.schedule[i, j]);
-                            q[zone] = (change == 0) ? true : false;
+                            q[zone] = change == 0;
                             byte[] d = new byte[1];
                             q.CopyTo(d, 0);
                             stored = d[0];
@@ -2204,7 +2204,7 @@ namespace ZalvaVio_2
                 for (int j = 0; j < 48; j++)
                 {
                     BitArray q = General.readByte(Values.schedule[draw_dow.SelectedIndex - 3, j]);
-                    q[zone] = (change == 0) ? true : false;
+                    q[zone] = change == 0;
                     byte[] d = new byte[1];
                     q.CopyTo(d, 0);
                     stored = d[0];

@@ -53,7 +53,7 @@ namespace ZalvaVio_2
             i = 0;
             Global.connecting = false;
             disconnect();
-            System.Windows.MessageBox.Show((System.Windows.Window)radio, message, "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+            System.Windows.MessageBox.Show(radio, message, "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
         }
         /// <summary>
         /// This is the connection handshake, run on the worker thread. It writes 63 once for every
@@ -892,7 +892,7 @@ namespace ZalvaVio_2
                 }
                 // The read succeeds only if the byte after the five clock bytes is
                 // Global.finished. A bad start marker returns false without reading further.
-                result = (byte)port.BaseStream.ReadByte() == Global.finished ? true : false;
+                result = (byte)port.BaseStream.ReadByte() == Global.finished;
             }
             return result;
         }
@@ -926,7 +926,7 @@ namespace ZalvaVio_2
                 string Date = Values.sysval[11].ToString() + "/" + Values.sysval[12].ToString() + "/20" + Values.sysval[13].ToString();
                 string Time = Values.sysval[9].ToString() + ":" + Minute;
                 
-                System.Windows.MessageBoxResult result = System.Windows.MessageBox.Show((System.Windows.Window)radio, "The current system date and time is: " + Date + " " + Time + "\r\nIs this time correct?", "Date & Time Verification", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question);
+                System.Windows.MessageBoxResult result = System.Windows.MessageBox.Show(radio, "The current system date and time is: " + Date + " " + Time + "\r\nIs this time correct?", "Date & Time Verification", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question);
                 if (result == System.Windows.MessageBoxResult.Yes)
                 {
                     // The hour slot is set to 255 before the send starts, so the clock value read
@@ -947,7 +947,7 @@ namespace ZalvaVio_2
             }
             else
             {
-                System.Windows.MessageBox.Show((System.Windows.Window)radio, "An error occured, while the system was sending you the time for verification; your data has not been sent.", "Date & Time Verification Error", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                System.Windows.MessageBox.Show(radio, "An error occured, while the system was sending you the time for verification; your data has not been sent.", "Date & Time Verification Error", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
             }
         }
         public void windowLoop(object sender, EventArgs e)
@@ -992,12 +992,12 @@ namespace ZalvaVio_2
                             setDisplay(3);
                             Global.connected = true;
                             Global.sending = false;
-                            System.Windows.MessageBox.Show((System.Windows.Window)radio, "All settings have been sent to your device.", "Connection Successful", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                            System.Windows.MessageBox.Show(radio, "All settings have been sent to your device.", "Connection Successful", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                         }
                         else
                         {
                             disconnect();
-                            System.Windows.MessageBox.Show((System.Windows.Window)radio, "All settings failed to send to your device.", "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                            System.Windows.MessageBox.Show(radio, "All settings failed to send to your device.", "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                         }
                     }
                     else
@@ -1010,7 +1010,7 @@ namespace ZalvaVio_2
                     k = 1;
                     Global.sending = false;
                     disconnect();
-                    System.Windows.MessageBox.Show((System.Windows.Window)radio, "All settings failed to send to your device.", "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                    System.Windows.MessageBox.Show(radio, "All settings failed to send to your device.", "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                 }
             }
             else if (Global.receiving)
@@ -1082,13 +1082,13 @@ namespace ZalvaVio_2
                                 radio.update();
                                 radio.clearSystemNoBatteryTies();
                                 Global.connected = true;
-                                System.Windows.MessageBox.Show((System.Windows.Window)radio, "All settings have been read from your device.", "Connection Successful", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                                System.Windows.MessageBox.Show(radio, "All settings have been read from your device.", "Connection Successful", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                             }
                         }
                         else
                         {
                             disconnect();
-                            System.Windows.MessageBox.Show((System.Windows.Window)radio, "Your device settings failed to load correctly.", "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                            System.Windows.MessageBox.Show(radio, "Your device settings failed to load correctly.", "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                         }
                     }
                     else
@@ -1101,7 +1101,7 @@ namespace ZalvaVio_2
                     j = 0;
                     Global.receiving = false;
                     disconnect();
-                    System.Windows.MessageBox.Show((System.Windows.Window)radio, "Your device settings failed to load correctly.", "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                    System.Windows.MessageBox.Show(radio, "Your device settings failed to load correctly.", "Connection Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                 }
             }
             else if (Global.restoring)
@@ -1121,7 +1121,7 @@ namespace ZalvaVio_2
                             // j is still 0 here, so the next tick enters the receiving branch,
                             // sends the read command and loads the restored defaults.
                             Global.receiving = true;
-                            System.Windows.MessageBox.Show((System.Windows.Window)radio, "Your device has been restored, the program will now read in the system default values.", "Restore Success", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                            System.Windows.MessageBox.Show(radio, "Your device has been restored, the program will now read in the system default values.", "Restore Success", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                             setDisplay(2);
                         }
                     }
@@ -1130,7 +1130,7 @@ namespace ZalvaVio_2
                 {
                     Global.restoring = false;
                     disconnect();
-                    System.Windows.MessageBox.Show((System.Windows.Window)radio, "Your device failed to restore correctly.", "Restore Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                    System.Windows.MessageBox.Show(radio, "Your device failed to restore correctly.", "Restore Failed", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                 }
             }
             else if (Global.messaging)
@@ -1162,7 +1162,7 @@ namespace ZalvaVio_2
                         Values.recordings[current] = 1;
                         setDisplay(8);
                         stopRecSpaceLess();
-                        System.Windows.MessageBox.Show((System.Windows.Window)radio, "Your recording reached 15 seconds and was stopped.", "Time Limit Reached", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                        System.Windows.MessageBox.Show(radio, "Your recording reached 15 seconds and was stopped.", "Time Limit Reached", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                     }
                     else
                     {
@@ -1186,7 +1186,7 @@ namespace ZalvaVio_2
                                     Values.recordings[current] = 1;
                                     setDisplay(8);
                                     stopRecSpaceOut();
-                                    System.Windows.MessageBox.Show((System.Windows.Window)radio, "Your recording was stopped because there is no space left on your device.", "No Space Left", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                                    System.Windows.MessageBox.Show(radio, "Your recording was stopped because there is no space left on your device.", "No Space Left", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                                 }
                             }
                         }
@@ -1212,7 +1212,7 @@ namespace ZalvaVio_2
                             radio.autoButtons();
                             radio.customButtons();
                             radio.preButtons();
-                            System.Windows.MessageBox.Show((System.Windows.Window)radio, "Your device disconnected due to inactivity or because you switched the key to the off position.", "Device Disconnected", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+                            System.Windows.MessageBox.Show(radio, "Your device disconnected due to inactivity or because you switched the key to the off position.", "Device Disconnected", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                         }
                         else if (status == Global.warning)
                         {

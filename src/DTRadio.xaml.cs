@@ -71,7 +71,7 @@ namespace ZalvaVio_2 {
 
                 mPanel.HorizontalAlignment = HorizontalAlignment.Center;
                 mPanel.Orientation = Orientation.Horizontal;
-                mPanel.SetCurrentValue(Grid.RowProperty, (Int32)i);
+                mPanel.SetCurrentValue(Grid.RowProperty, i);
 
                 // Rows 10-14 have two-digit numbers. They get less left margin so the combos line
                 // up with rows 1-9.
@@ -116,7 +116,7 @@ namespace ZalvaVio_2 {
                 TextBlock txt = new TextBlock();
                 txt.Margin = new Thickness(0, 3, 5, 5);
                 txt.Text = "Zone " + (i + 1);
-                txt.SetCurrentValue(Grid.RowProperty, (Int32)(i * 2));
+                txt.SetCurrentValue(Grid.RowProperty, i * 2);
                 ComboBox cmbBox = new ComboBox();
                 cmbBox.Items.Add("High");
                 cmbBox.Items.Add("Med");
@@ -124,15 +124,15 @@ namespace ZalvaVio_2 {
                 cmbBox.HorizontalAlignment = HorizontalAlignment.Right;
                 cmbBox.Width = 100;
                 cmbBox.Margin = new Thickness(70, 0, 0, 0);
-                cmbBox.SetCurrentValue(Grid.ColumnSpanProperty, (Int32)2);
-                cmbBox.SetCurrentValue(Grid.RowProperty, (Int32)(i * 2));
+                cmbBox.SetCurrentValue(Grid.ColumnSpanProperty, 2);
+                cmbBox.SetCurrentValue(Grid.RowProperty, i * 2);
                 cmbBox.SelectionChanged += new SelectionChangedEventHandler(sensitivityComboChange);
                 StackPanel panel = new StackPanel();
                 panel.HorizontalAlignment = HorizontalAlignment.Right;
                 panel.Margin = new Thickness(0, 4, 0, 10);
                 panel.Orientation = Orientation.Horizontal;
-                panel.SetCurrentValue(Grid.ColumnProperty, (Int32)1);
-                panel.SetCurrentValue(Grid.RowProperty, (Int32)((i * 2) + 1));
+                panel.SetCurrentValue(Grid.ColumnProperty, 1);
+                panel.SetCurrentValue(Grid.RowProperty, (i * 2) + 1);
                 RadioButton on = new RadioButton();
                 on.Margin = new Thickness(0);
                 on.Content = "On";
@@ -154,13 +154,13 @@ namespace ZalvaVio_2 {
                     txt.Text = "Zone 5";
                 else
                     txt.Text = "Zone 7 (optional)";
-                txt.SetCurrentValue(Grid.RowProperty, (Int32)(i + 8));
+                txt.SetCurrentValue(Grid.RowProperty, i + 8);
                 StackPanel panel = new StackPanel();
                 panel.HorizontalAlignment = HorizontalAlignment.Right;
                 panel.Margin = new Thickness(0, 4, 0, 10);
                 panel.Orientation = Orientation.Horizontal;
-                panel.SetCurrentValue(Grid.ColumnProperty, (Int32)1);
-                panel.SetCurrentValue(Grid.RowProperty, (Int32)(i + 8));
+                panel.SetCurrentValue(Grid.ColumnProperty, 1);
+                panel.SetCurrentValue(Grid.RowProperty, i + 8);
                 RadioButton on = new RadioButton();
                 on.Margin = new Thickness(0);
                 on.Content = "On";
@@ -227,18 +227,18 @@ namespace ZalvaVio_2 {
 
                 TextBlock txt = new TextBlock();
                 txt.Text = General.dayOfWeek(i);
-                txt.SetCurrentValue(Grid.RowProperty, (Int32)1);
+                txt.SetCurrentValue(Grid.RowProperty, 1);
                 TextBlock am = new TextBlock();
                 am.Text = "am";
-                am.SetCurrentValue(Grid.ColumnSpanProperty, (Int32)2);
+                am.SetCurrentValue(Grid.ColumnSpanProperty, 2);
                 // Column 13 is where the "6" label sits (the 7th label), and column 37 is the
                 // label 12 hours later. The am/pm tags are centred over the two halves of the day.
-                am.SetCurrentValue(Grid.ColumnProperty, (Int32)13);
+                am.SetCurrentValue(Grid.ColumnProperty, 13);
                 am.Margin = new Thickness(-6, 0, 0, 3);
                 TextBlock pm = new TextBlock();
                 pm.Text = "pm";
-                pm.SetCurrentValue(Grid.ColumnSpanProperty, (Int32)2);
-                pm.SetCurrentValue(Grid.ColumnProperty, (Int32)37);
+                pm.SetCurrentValue(Grid.ColumnSpanProperty, 2);
+                pm.SetCurrentValue(Grid.ColumnProperty, 37);
                 pm.Margin = new Thickness(-6, 0, 0, 3);
 
                 grid.Children.Add(am);
@@ -252,9 +252,9 @@ namespace ZalvaVio_2 {
                 {
                     TextBlock txt2 = new TextBlock();
                     txt2.Text = "" + timeCount;
-                    txt2.SetCurrentValue(Grid.ColumnSpanProperty, (Int32)2);
-                    txt2.SetCurrentValue(Grid.RowProperty, (Int32)3);
-                    txt2.SetCurrentValue(Grid.ColumnProperty, (Int32)marginCol);
+                    txt2.SetCurrentValue(Grid.ColumnSpanProperty, 2);
+                    txt2.SetCurrentValue(Grid.RowProperty, 3);
+                    txt2.SetCurrentValue(Grid.ColumnProperty, marginCol);
                     int margin = 0;
                     // Labels 1-9 (j 1-9 and j 13-21) are one digit wide and are shifted 3 units.
                     // Labels 10, 11 and 12 are shifted 6. This keeps each number centred on its
@@ -300,16 +300,16 @@ namespace ZalvaVio_2 {
 
                 TextBlock txt = new TextBlock();
                 txt.Text = General.dayOfWeek(i);
-                txt.SetCurrentValue(Grid.RowProperty, (Int32)1);
+                txt.SetCurrentValue(Grid.RowProperty, 1);
                 TextBlock am = new TextBlock();
                 am.Text = "am";
-                am.SetCurrentValue(Grid.ColumnSpanProperty, (Int32)2);
-                am.SetCurrentValue(Grid.ColumnProperty, (Int32)13);
+                am.SetCurrentValue(Grid.ColumnSpanProperty, 2);
+                am.SetCurrentValue(Grid.ColumnProperty, 13);
                 am.Margin = new Thickness(-6, 0, 0, 3);
                 TextBlock pm = new TextBlock();
                 pm.Text = "pm";
-                pm.SetCurrentValue(Grid.ColumnSpanProperty, (Int32)2);
-                pm.SetCurrentValue(Grid.ColumnProperty, (Int32)37);
+                pm.SetCurrentValue(Grid.ColumnSpanProperty, 2);
+                pm.SetCurrentValue(Grid.ColumnProperty, 37);
                 pm.Margin = new Thickness(-6, 0, 0, 3);
 
                 grid.Children.Add(am);
@@ -323,9 +323,9 @@ namespace ZalvaVio_2 {
                 {
                     TextBlock txt2 = new TextBlock();
                     txt2.Text = "" + timeCount;
-                    txt2.SetCurrentValue(Grid.ColumnSpanProperty, (Int32)2);
-                    txt2.SetCurrentValue(Grid.RowProperty, (Int32)3);
-                    txt2.SetCurrentValue(Grid.ColumnProperty, (Int32)marginCol);
+                    txt2.SetCurrentValue(Grid.ColumnSpanProperty, 2);
+                    txt2.SetCurrentValue(Grid.RowProperty, 3);
+                    txt2.SetCurrentValue(Grid.ColumnProperty, marginCol);
                     int margin = 0;
                     if (j >= 1 && (j <= 9 || j >= 13) && j <= 21) margin = -3; else margin = -6;
                     txt2.Margin = new Thickness(margin, 0, 0, 0);
@@ -538,7 +538,7 @@ namespace ZalvaVio_2 {
             radio_type.SelectedIndex = (radioVal < 11) ? radioVal : 0;
 
             int dayValue = Values.sysval[45];
-            daylight_savings.IsChecked = dayValue==1?true:false;
+            daylight_savings.IsChecked = dayValue==1;
             
             int house_message_interval = Values.sysval[15];
             // sysval[15] doubles as the on/off flag. A value of 0 means house messages are off,
@@ -822,7 +822,7 @@ namespace ZalvaVio_2 {
                 zone_copyGain.Items.Add(z);
             }
 
-            int z2 = (int)zone_drawGain.SelectedIndex;
+            int z2 = zone_drawGain.SelectedIndex;
             // The copy list starts as 1-4, and the drawn zone's index matches its position, so the
             // remaining items are the other three zones.
             zone_copyGain.Items.RemoveAt(z2);
@@ -1936,7 +1936,7 @@ namespace ZalvaVio_2 {
                             // Schedule.updateOnOff decides whether slot j falls between startTime
                             // and endTime.
                             BitArray currentByte = General.readByte(Values.schedule[i, j]);
-                            currentByte[drawZone] = onoff == 0 ? true : false;
+                            currentByte[drawZone] = onoff == 0;
                             byte[] bytes = new byte[1];
                             currentByte.CopyTo(bytes, 0);
                             newval = bytes[0];
@@ -1949,7 +1949,7 @@ namespace ZalvaVio_2 {
                     for (int i = 0; i < 5; i++) {
                         for (int j = 0; j < 48; j++) {
                             BitArray currentByte = General.readByte(Values.schedule[i, j]);
-                            currentByte[drawZone] = onoff == 0 ? true : false;
+                            currentByte[drawZone] = onoff == 0;
                             byte[] bytes = new byte[1];
                             currentByte.CopyTo(bytes, 0);
                             newval = bytes[0];
@@ -1962,7 +1962,7 @@ namespace ZalvaVio_2 {
                     for (int i = 5; i < 7; i++) {
                         for (int j = 0; j < 48; j++) {
                             BitArray currentByte = General.readByte(Values.schedule[i, j]);
-                            currentByte[drawZone] = onoff == 0 ? true : false;
+                            currentByte[drawZone] = onoff == 0;
                             byte[] bytes = new byte[1];
                             currentByte.CopyTo(bytes, 0);
                             newval = bytes[0];
@@ -1978,7 +1978,7 @@ namespace ZalvaVio_2 {
                     // SelectedIndex - 3 turns the combo index into a day row. It relies on the
                     // first three items being All Days, Weekdays and Weekends.
                     BitArray currentByte = General.readByte(Values.schedule[draw_dow.SelectedIndex-3, i]);
-                    currentByte[drawZone] = onoff == 0 ? true : false;
+                    currentByte[drawZone] = onoff == 0;
                     byte[] bytes = new byte[1];
                     currentByte.CopyTo(bytes, 0);
                     newval = bytes[0];

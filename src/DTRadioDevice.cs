@@ -1067,7 +1067,7 @@ namespace ZalvaVio_2
                     catch { }// do nothing
                 }
 
-                error = ((byte)port.BaseStream.ReadByte() == Global.finished) ? true : false;
+                error = (byte)port.BaseStream.ReadByte() == Global.finished;
             }
            
             return error;

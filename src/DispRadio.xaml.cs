@@ -1034,7 +1034,7 @@ namespace ZalvaVio_2
 
             // Radio types outside the 11 listed fall back to the first entry.
             radio_type.SelectedIndex = (radioVersion < 11 ? radioVersion : 0);
-            daylight_savings.IsChecked = (Values.sysval[45] == 1 ? true : false);
+            daylight_savings.IsChecked = Values.sysval[45] == 1;
 
             int tempJamHours = Values.sysval[15];
             // A stored interval of 0 means the house message is off, which selects combo index 1.
@@ -3070,7 +3070,7 @@ namespace ZalvaVio_2
                             BitArray bitA = General.readByte(Values.gain[i, j]);
 
                             // drawonoff index 0 means On.
-                            bitA[zone - 8] = onOff == 0 ? true : false;
+                            bitA[zone - 8] = onOff == 0;
 
                             Byte[] newUpdate = new Byte[1];
                             bitA.CopyTo(newUpdate, 0);
@@ -3088,7 +3088,7 @@ namespace ZalvaVio_2
                         {
                             BitArray bitA = General.readByte(Values.schedule[i, j]);
 
-                            bitA[zone] = onOff == 0 ? true : false;
+                            bitA[zone] = onOff == 0;
 
                             Byte[] newUpdate = new Byte[1];
                             bitA.CopyTo(newUpdate, 0);
@@ -3112,7 +3112,7 @@ namespace ZalvaVio_2
                         {
                             BitArray bitA = General.readByte(Values.gain[i, j]);
 
-                            bitA[zone - 8] = onOff == 0 ? true : false;
+                            bitA[zone - 8] = onOff == 0;
 
                             Byte[] newUpdate = new Byte[1];
                             bitA.CopyTo(newUpdate, 0);
@@ -3130,7 +3130,7 @@ namespace ZalvaVio_2
                         {
                             BitArray bitA = General.readByte(Values.schedule[i, j]);
 
-                            bitA[zone] = onOff == 0 ? true : false;
+                            bitA[zone] = onOff == 0;
 
                             Byte[] newUpdate = new Byte[1];
                             bitA.CopyTo(newUpdate, 0);
@@ -3154,7 +3154,7 @@ namespace ZalvaVio_2
                         {
                             BitArray bitA = General.readByte(Values.gain[i, j]);
 
-                            bitA[zone - 8] = onOff == 0 ? true : false;
+                            bitA[zone - 8] = onOff == 0;
 
                             Byte[] newUpdate = new Byte[1];
                             bitA.CopyTo(newUpdate, 0);
@@ -3172,7 +3172,7 @@ namespace ZalvaVio_2
                         {
                             BitArray bitA = General.readByte(Values.schedule[i, j]);
 
-                            bitA[zone] = onOff == 0 ? true : false;
+                            bitA[zone] = onOff == 0;
 
                             Byte[] newUpdate = new Byte[1];
                             bitA.CopyTo(newUpdate, 0);
@@ -3194,7 +3194,7 @@ namespace ZalvaVio_2
                     {
                         BitArray bitA = General.readByte(Values.gain[draw_dow.SelectedIndex - 3, j]);
 
-                        bitA[zone - 8] = onOff == 0 ? true : false;
+                        bitA[zone - 8] = onOff == 0;
 
                         Byte[] newUpdate = new Byte[1];
                         bitA.CopyTo(newUpdate, 0);
@@ -3209,7 +3209,7 @@ namespace ZalvaVio_2
                     {
                         BitArray bitA = General.readByte(Values.schedule[draw_dow.SelectedIndex - 3, j]);
 
-                        bitA[zone] = onOff == 0 ? true : false;
+                        bitA[zone] = onOff == 0;
 
                         Byte[] newUpdate = new Byte[1];
                         bitA.CopyTo(newUpdate, 0);

@@ -1198,7 +1198,7 @@ namespace ZalvaVio_2
                     catch { }
                     it++;
                 }
-                good = (byte)port.BaseStream.ReadByte() == Global.finished ? true : false;
+                good = (byte)port.BaseStream.ReadByte() == Global.finished;
             }
             return good;
         }
@@ -1308,7 +1308,7 @@ namespace ZalvaVio_2
                     // One byte per 10 ms tick, so the full 1344 steps take at least about 13
                     // seconds.
                     int buffer = sendData(k);
-                    radio.connectProgress.Value = ((double)k / (double)1344) * 100;
+                    radio.connectProgress.Value = ((double)k / 1344) * 100;
 
                     if (k == 1344)
                     {
@@ -1378,7 +1378,7 @@ namespace ZalvaVio_2
                         values[(j * 10) + i] = buffer;
                         port.BaseStream.WriteByte(Global.go);
                     }
-                    radio.connectProgress.Value = ((double)j/(double)293) * 100;
+                    radio.connectProgress.Value = ((double)j/293) * 100;
 
                     if (j == 293)
                     {

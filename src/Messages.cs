@@ -10,8 +10,7 @@ namespace ZalvaVio_2
         public static bool isRecordedMessage(int index)
         {
             // A recording length greater than 0 means a message is recorded.
-            bool b = Values.recordings[index] > 0 ? true : false;
-            return b;
+            return Values.recordings[index] > 0;
         }
     }
 }
