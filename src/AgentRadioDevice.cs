@@ -708,35 +708,30 @@ namespace ZalvaVio_2
             if (iteration > 0 && iteration < 385)
             {
                 // Schedule
-                double temp_float = (iteration - 1) / 48;
-                // The division is between ints, so it truncates before the value reaches the
-                // double, and Floor changes nothing. For example, iteration 100 gives 99 / 48 = 2,
-                // so the row is 2 and the column is 99 - 96 = 3.
-                int row = (int)Math.Floor(temp_float);
+                // For example, iteration 100 gives 99 / 48 = 2, so the row is 2 and the column
+                // is 99 - 96 = 3.
+                int row = (iteration - 1) / 48;
                 int col = (((iteration - 1) - (row * 48)));
                 Values.schedule[row, col] = value;
             }
             if (iteration > 384 && iteration < 1285)
             {
                 // Alarms
-                double temp_float = (iteration - 385) / 9;
-                int row = (int)Math.Floor(temp_float);
+                int row = (iteration - 385) / 9;
                 int col = (((iteration - 385) - (row * 9)));
                 Values.alarms[row, col] = value;
             }
             if (iteration > 1284 && iteration < 1345)
             {
                 // Errors
-                double temp_float = (iteration - 1285) / 6;
-                int row = (int)Math.Floor(temp_float);
+                int row = (iteration - 1285) / 6;
                 int col = (((iteration - 1285) - (row * 6)));
                 Values.errors[row, col] = value;
             }
             if (iteration > 1344 && iteration < 1945)
             {
                 // Voltage
-                double temp_float = (iteration - 1345) / 6;
-                int row = (int)Math.Floor(temp_float);
+                int row = (iteration - 1345) / 6;
                 int col = (((iteration - 1345) - (row * 6)));
                 Values.voltage[row, col] = value;
             }
@@ -748,8 +743,7 @@ namespace ZalvaVio_2
             if (iteration > 1972 && iteration < 2168)
             {
                 // Messages
-                double temp_float = (iteration - 1973) / 15;
-                int row = (int)Math.Floor(temp_float);
+                int row = (iteration - 1973) / 15;
                 int col = (((iteration - 1973) - (row * 15)));
                 Values.messages[row, col] = value;
             }
@@ -814,8 +808,7 @@ namespace ZalvaVio_2
             if (iteration > 78 && iteration < 463)
             {
                 // Schedule
-                double temp_float = (iteration - 79) / 48;
-                int row = (int)Math.Floor(temp_float);
+                int row = (iteration - 79) / 48;
                 int col = (((iteration - 79) - (row * 48)));
                 byte[] temp = new byte[1];
                 temp[0] = Values.schedule[row, col];
@@ -836,8 +829,7 @@ namespace ZalvaVio_2
             if (iteration > 462 && iteration < 658)
             {
                 // Messages
-                double temp_float = (iteration - 463) / 15;
-                int row = (int)Math.Floor(temp_float);
+                int row = (iteration - 463) / 15;
                 int col = (((iteration - 463) - (row * 15)));
                 byte[] temp = new byte[1];
                 temp[0] = Values.messages[row, col];

@@ -840,14 +840,12 @@ namespace ZalvaVio_2
         public void storeData(int iteration, byte value)
         {
             // Each block is laid out in rows of fixed width, so the row is (iteration - base) /
-            // width and the column is the remainder. The division is integer division before it is
-            // turned to double, so Math.Floor has no further effect. For example, schedule
-            // iteration 50 gives row 49 / 48 = 1 and column 49 - 48 = 1.
+            // width and the column is the remainder. For example, schedule iteration 50 gives row
+            // 49 / 48 = 1 and column 49 - 48 = 1.
             if (iteration > 0 && iteration < 385)
             {
-                double dIteration = (iteration - 1) / 48;
-                int iIteration = (int)Math.Floor(dIteration);
-                int j = (iteration - 1) - (iIteration * 48);
+                int row = (iteration - 1) / 48;
+                int j = (iteration - 1) - (row * 48);
 
                 BitArray temp = General.readByte(value);
                 // Copies bits 4 and 6 of the read byte into bits 0 and 2 before storing it as the
@@ -856,37 +854,33 @@ namespace ZalvaVio_2
                 temp[0] = temp[4];
                 temp[2] = temp[6];
                 value = General.makeByte(temp);
-                Values.schedule[iIteration, j] = value;
+                Values.schedule[row, j] = value;
             }
             if (iteration > 384 && iteration < 769)
             {
-                double dIteration = (iteration - 385) / 48;
-                int iIteration = (int)Math.Floor(dIteration);
-                int j = (iteration - 385) - (iIteration * 48);
-                Values.gain[iIteration, j] = value;
+                int row = (iteration - 385) / 48;
+                int j = (iteration - 385) - (row * 48);
+                Values.gain[row, j] = value;
             }
             if (iteration > 768 && iteration < 1669)
             {
                 // Alarms are 9 bytes per row. For example, iteration 778 gives row 9 / 9 = 1 and
                 // column 0.
-                double dIteration = (iteration - 769) / 9;
-                int iIteration = (int)Math.Floor(dIteration);
-                int j = (iteration - 769) - (iIteration * 9);
-                Values.alarms[iIteration, j] = value;
+                int row = (iteration - 769) / 9;
+                int j = (iteration - 769) - (row * 9);
+                Values.alarms[row, j] = value;
             }
             if (iteration > 1668 && iteration < 1729)
             {
-                double dIteration = (iteration - 1669) / 6;
-                int iIteration = (int)Math.Floor(dIteration);
-                int j = (iteration - 1669) - (iIteration * 6);
-                Values.errors[iIteration, j] = value;
+                int row = (iteration - 1669) / 6;
+                int j = (iteration - 1669) - (row * 6);
+                Values.errors[row, j] = value;
             }
             if (iteration > 1728 && iteration < 2329)
             {
-                double dIteration = (iteration - 1729) / 6;
-                int iIteration = (int)Math.Floor(dIteration);
-                int j = (iteration - 1729) - (iIteration * 6);
-                Values.voltage[iIteration, j] = value;
+                int row = (iteration - 1729) / 6;
+                int j = (iteration - 1729) - (row * 6);
+                Values.voltage[row, j] = value;
             }
             if (iteration > 2328 && iteration < 2357)
             {
@@ -895,10 +889,9 @@ namespace ZalvaVio_2
             if (iteration > 2356 && iteration < 2552)
             {
                 // Messages are 15 bytes per row, covering 195 bytes, which is 13 rows.
-                double dIteration = (iteration - 2357) / 15;
-                int iIteration = (int)Math.Floor(dIteration);
-                int j = (iteration - 2357) - (iIteration * 15);
-                Values.messages[iIteration, j] = value;
+                int row = (iteration - 2357) / 15;
+                int j = (iteration - 2357) - (row * 15);
+                Values.messages[row, j] = value;
             }
             if (iteration > 2551 && iteration < 2580)
             {
@@ -966,8 +959,7 @@ namespace ZalvaVio_2
                 // starting at the row's first byte. For example, iteration 80 gives iteration2 =
                 // 1, row 0, j = 1, which sends gain[0, 0].
                 int iteration2 = iteration - 79;
-                double row = iteration2 / 96;
-                int iRow = (int)Math.Floor(row);
+                int iRow = iteration2 / 96;
                 int j = iteration2 - iRow * 96;
                 if (j == 0)
                 {
@@ -1004,12 +996,11 @@ namespace ZalvaVio_2
             //Messages
             if (iteration > 846 && iteration < 1042)
             {
-                double preFlotI = (iteration - 847) / 15;
-                int preIntI = (int)Math.Floor(preFlotI);
-                int j = (iteration - 847) - (preIntI * 15);
+                int row = (iteration - 847) / 15;
+                int j = (iteration - 847) - (row * 15);
 
                 byte[] temp = new byte[1];
-                temp[0] = Values.messages[preIntI, j];
+                temp[0] = Values.messages[row, j];
                 try
                 {
                     if (port.BaseStream.CanWrite)

@@ -912,13 +912,11 @@ namespace ZalvaVio_2
                         it /= 2;
                     }
 
-                    // it / 48 is integer division, so Floor has no effect. The row is it / 48 and
-                    // the column is the remainder.
-                    double d = it / 48;
-                    int floor = (int)(Math.Floor(d));
-                    int rem = it - (floor * 48);
+                    // The row is it / 48 and the column is the remainder.
+                    int row = it / 48;
+                    int rem = it - (row * 48);
 
-                    Values.schedule[floor, rem] = value;
+                    Values.schedule[row, rem] = value;
                 }
                 else 
                 {
@@ -929,37 +927,33 @@ namespace ZalvaVio_2
                         it /= 2;
                     }
 
-                    double d = it / 48;
-                    int floor = (int)(Math.Floor(d));
-                    int rem = it - (floor * 48);
+                    int row = it / 48;
+                    int rem = it - (row * 48);
 
-                    Values.gain[floor, rem] = value;
+                    Values.gain[row, rem] = value;
                 }
             }
             else if (iteration < 1669 && iteration > 768)
             {
                 // For example, 787 is offset 18, which maps to alarms[2,0].
-                double d = (iteration - 769) / 9;
-                int floor = (int)(Math.Floor(d));
-                int rem = (iteration - 769) - (floor * 9);
+                int row = (iteration - 769) / 9;
+                int rem = (iteration - 769) - (row * 9);
 
-                Values.alarms[floor, rem] = value;
+                Values.alarms[row, rem] = value;
             }
             else if (iteration < 1729 && iteration > 1668)
             {
-                double d = (iteration - 1669) / 6;
-                int floor = (int)(Math.Floor(d));
-                int rem = (iteration - 1669) - (floor * 6);
+                int row = (iteration - 1669) / 6;
+                int rem = (iteration - 1669) - (row * 6);
 
-                Values.errors[floor, rem] = value;
+                Values.errors[row, rem] = value;
             }
             else if (iteration < 2329 && iteration > 1728)
             {
-                double d = (iteration - 1729) / 6;
-                int floor = (int)(Math.Floor(d));
-                int rem = (iteration - 1729) - (floor * 6);
+                int row = (iteration - 1729) / 6;
+                int rem = (iteration - 1729) - (row * 6);
 
-                Values.voltage[floor, rem] = value;
+                Values.voltage[row, rem] = value;
             }
             else if (iteration < 2357 && iteration > 2328)
             {
@@ -967,11 +961,10 @@ namespace ZalvaVio_2
             }
             else if (iteration < 2777 && iteration > 2356)
             {
-                double d = (iteration - 2357) / 15;
-                int floor = (int)(Math.Floor(d));
-                int rem = (iteration - 2357) - (floor * 15);
+                int row = (iteration - 2357) / 15;
+                int rem = (iteration - 2357) - (row * 15);
 
-                Values.messages[floor, rem] = value;
+                Values.messages[row, rem] = value;
             }
             else if (iteration < 2805 && iteration > 2776)
             {
@@ -983,11 +976,10 @@ namespace ZalvaVio_2
             }
             else if (iteration < 2903 && iteration > 2854)
             {
-                double d = (iteration - 2855) / 4;
-                int floor = (int)(Math.Floor(d));
-                int rem = (iteration - 2855) - (floor * 4);
+                int row = (iteration - 2855) / 4;
+                int rem = (iteration - 2855) - (row * 4);
 
-                Values.analysis[floor, rem] = value;
+                Values.analysis[row, rem] = value;
             }
             else if (iteration < 2916 && iteration > 2902)
             {
@@ -995,11 +987,10 @@ namespace ZalvaVio_2
             }
             else if (iteration < 2932 && iteration > 2915)
             {
-                double d = (iteration - 2916) / 2;
-                int floor = (int)(Math.Floor(d));
-                int rem = (iteration - 2916) - (floor * 2);
+                int row = (iteration - 2916) / 2;
+                int rem = (iteration - 2916) - (row * 2);
 
-                Values.relay_times[floor, rem] = value;
+                Values.relay_times[row, rem] = value;
             }
         }
 
@@ -1053,11 +1044,10 @@ namespace ZalvaVio_2
                         it /= 2;
                     }
 
-                    double d = it / 48;
-                    int floor = (int)(Math.Floor(d));
-                    int rem = it - (floor * 48);
+                    int row = it / 48;
+                    int rem = it - (row * 48);
 
-                    byte[] i = new byte[1]; i[0] = Values.schedule[floor, rem];
+                    byte[] i = new byte[1]; i[0] = Values.schedule[row, rem];
                     try
                     {
                         if (port.BaseStream.CanWrite)
@@ -1076,11 +1066,10 @@ namespace ZalvaVio_2
                         it /= 2;
                     }
 
-                    double d = it / 48;
-                    int floor = (int)(Math.Floor(d));
-                    int rem = it - (floor * 48);
+                    int row = it / 48;
+                    int rem = it - (row * 48);
 
-                    byte[] i = new byte[1]; i[0] = Values.gain[floor, rem];
+                    byte[] i = new byte[1]; i[0] = Values.gain[row, rem];
                     try
                     {
                         if (port.BaseStream.CanWrite)
@@ -1094,11 +1083,10 @@ namespace ZalvaVio_2
             }
             else if (iteration < 1267 && iteration > 846)
             {
-                double d = (iteration - 847) / 15;
-                int floor = (int)(Math.Floor(d));
-                int rem = (iteration - 847) - (floor * 15);
+                int row = (iteration - 847) / 15;
+                int rem = (iteration - 847) - (row * 15);
 
-                byte[] i = new byte[1]; i[0] = Values.messages[floor, rem];
+                byte[] i = new byte[1]; i[0] = Values.messages[row, rem];
                 try
                 {
                     if (port.BaseStream.CanWrite)
@@ -1111,11 +1099,10 @@ namespace ZalvaVio_2
             }
             else if (iteration < 1315 && iteration > 1266)
             {
-                double d = (iteration - 1267) / 4;
-                int floor = (int)(Math.Floor(d));
-                int rem = (iteration - 1267) - (floor * 4);
+                int row = (iteration - 1267) / 4;
+                int rem = (iteration - 1267) - (row * 4);
 
-                byte[] i = new byte[1]; i[0] = Values.analysis[floor, rem];
+                byte[] i = new byte[1]; i[0] = Values.analysis[row, rem];
                 try
                 {
                     if (port.BaseStream.CanWrite)
@@ -1141,11 +1128,10 @@ namespace ZalvaVio_2
             }
             else if (iteration < 1344 && iteration > 1327)
             {
-                double d = (iteration - 1328) / 2;
-                int floor = (int)(Math.Floor(d));
-                int rem = (iteration - 1328) - (floor * 2);
+                int row = (iteration - 1328) / 2;
+                int rem = (iteration - 1328) - (row * 2);
 
-                byte[] i = new byte[1]; i[0] = Values.relay_times[floor, rem];
+                byte[] i = new byte[1]; i[0] = Values.relay_times[row, rem];
                 try
                 {
                     if (port.BaseStream.CanWrite)
