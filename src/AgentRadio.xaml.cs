@@ -456,15 +456,15 @@ namespace ZalvaVio_2
             int[] extras = {0, 1, 2, 3};
             General.variableComboCheck(extra, extras, extra_broadcasts);
 
-            String id4student1 = Values.sysval[7] + "";
-            String id4student2 = Values.sysval[8] + "";
+            String idnumFirst = Values.sysval[7] + "";
+            String idnumSecond = Values.sysval[8] + "";
             // Each ID byte is padded to two digits and joined. For example, 7 and 5 show as
             // "0705".
-            if (id4student1.Length == 1)
-                id4student1 = "0" + id4student1; 
-            if (id4student2.Length == 1)
-                id4student2 = "0" + id4student2;
-            id_num.Text = id4student1 + id4student2;
+            if (idnumFirst.Length == 1)
+                idnumFirst = "0" + idnumFirst; 
+            if (idnumSecond.Length == 1)
+                idnumSecond = "0" + idnumSecond;
+            id_num.Text = idnumFirst + idnumSecond;
 
             String volts = Values.sysval[20] + ""; //have to concatenate, or the space is interpreting it as addition instead
             String volts2 = Values.sysval[21] + "";
@@ -555,8 +555,8 @@ namespace ZalvaVio_2
                 byte hour = Values.alarms[i, 2];
                 byte min = Values.alarms[i, 3];
                 byte zone = Values.alarms[i, 4];
-                byte v_m = Values.alarms[i, 5];
-                byte v_l = Values.alarms[i, 6];
+                byte whole = Values.alarms[i, 5];
+                byte flag = Values.alarms[i, 6];
                 byte start_event = Values.alarms[i, 7];
                 byte how_event = Values.alarms[i, 8];
                 String minute = (min.ToString().Length == 1) ? "0" + min.ToString() : min.ToString();
@@ -567,7 +567,7 @@ namespace ZalvaVio_2
                 {
                     String input = "";
                     int shift_10x = 0;
-                    // For battery events the voltage is shown as v_m, a dot and how_event. For
+                    // For battery events the voltage is shown as whole, a dot and how_event. For
                     // example, 11 and 4 show as "11.4 Volts".
                     if (start_event == 2 || start_event == 4)
                         shift_10x = how_event;
@@ -591,11 +591,11 @@ namespace ZalvaVio_2
                     if (start_event == 1)
                         end_event = "Device Powered Off (" + month + "/" + day + " - " + hour + ":" + minute + " - " + input + ")";
                     else if (start_event == 2)
-                        end_event = "Device Battery Dead (" + month + "/" + day + " - " + hour + ":" + minute + " - " + v_m + "." + shift_10x + " Volts)";
+                        end_event = "Device Battery Dead (" + month + "/" + day + " - " + hour + ":" + minute + " - " + whole + "." + shift_10x + " Volts)";
                     else if (start_event == 3)
                         end_event = "Device Powered On (" + month + "/" + day + " - " + hour + ":" + minute + " - " + input + ")";
                     else if (start_event == 4)
-                        end_event = "Device Battery Low (" + month + "/" + day + " - " + hour + ":" + minute + " - " + v_m + "." + shift_10x + " Volts)";
+                        end_event = "Device Battery Low (" + month + "/" + day + " - " + hour + ":" + minute + " - " + whole + "." + shift_10x + " Volts)";
                     itemValue = (i+1) + ". " + end_event;
                 }
                 else
@@ -660,8 +660,8 @@ namespace ZalvaVio_2
                             }
                         }
                     }
-                    // v_l of 1 puts a '*' in front of the entry number.
-                    if (v_l == 1)
+                    // A flag of 1 puts a '*' in front of the entry number.
+                    if (flag == 1)
                         itemValue = "*" + (i + 1) + ". Zone Alarm Alerted (" + month + "/" + day + " - " + hour + ":" + minute + " - Zone(s) " + zoneList + ")";
                     else
                         itemValue = (i+1) + ". Zone Alarm Alerted (" + month + "/" + day + " - " + hour + ":" + minute + " - Zone(s) " + zoneList + ")";
@@ -678,8 +678,8 @@ namespace ZalvaVio_2
             ErrorStack.Children.Clear();
             for (int i = 0; i < 10; i++)
             {
-                int e_m = Values.errors[i, 0];
-                int e_l = Values.errors[i, 1];
+                int month = Values.errors[i, 0];
+                int day = Values.errors[i, 1];
                 int hour = Values.errors[i, 2];
                 int min = Values.errors[i, 3];
                 String minStr = (min.ToString().Length == 1) ? "0" + min.ToString() : min.ToString();
@@ -688,7 +688,7 @@ namespace ZalvaVio_2
                 String itemValue = ""; 
                 // A month of 0 marks an empty error slot. A nonzero sys_error adds its number to
                 // the text.
-                if (e_m == 0)
+                if (month == 0)
                 {
                     itemValue = "No Error Data"; 
                 }
@@ -696,11 +696,11 @@ namespace ZalvaVio_2
                 {
                     if (sys_error == 0)
                     {
-                        itemValue = "Error (" + e_m + "/" + e_l+ ", " + hour + ":" + minStr + ", " + error + ")";
+                        itemValue = "Error (" + month + "/" + day+ ", " + hour + ":" + minStr + ", " + error + ")";
                     }
                     else
                     {
-                        itemValue = "System Error " + sys_error + " (" + e_m + "/" + e_l + ", " + hour + ":" + minStr + ", " + error + ")";
+                        itemValue = "System Error " + sys_error + " (" + month + "/" + day + ", " + hour + ":" + minStr + ", " + error + ")";
                     }
                 }
                 TextBlock errorTerm = new TextBlock(); 
@@ -712,8 +712,8 @@ namespace ZalvaVio_2
             VoltageStack.Children.Clear();
             for (int i = 0; i < 100; i++)
             {
-                int v_m = Values.voltage[i, 0];
-                int v_l = Values.voltage[i, 1];
+                int month = Values.voltage[i, 0];
+                int day = Values.voltage[i, 1];
                 int hour = Values.voltage[i, 2];
                 int min = Values.voltage[i, 3];
                 int first = Values.voltage[i, 4];
@@ -721,13 +721,13 @@ namespace ZalvaVio_2
                 String itemValue = "";
                 String minStr = (min.ToString().Length == 1) ? "0" + min.ToString() : min.ToString();
                 // A month of 0 marks an empty voltage slot.
-                if (v_m == 0)
+                if (month == 0)
                 {
                     itemValue = "No Voltage Data"; 
                 }
                 else
                 {
-                    itemValue = "Voltage Data (" + v_m + "/" + v_l + ", " + hour + ":" + minStr + ", " + first + "." + second + ")";
+                    itemValue = "Voltage Data (" + month + "/" + day + ", " + hour + ":" + minStr + ", " + first + "." + second + ")";
                 }
                 TextBlock voltageTerm = new TextBlock();
                 voltageTerm.Text = (i+1) + ". " + itemValue;

@@ -247,15 +247,15 @@ namespace ZalvaVio_2
 
             content += "End of List";
 
-            SaveFileDialog SaveFileDialog = new SaveFileDialog();
-            SaveFileDialog.Title = "Please select a location to save the file";
-            SaveFileDialog.FileName = "Untitled";
-            SaveFileDialog.DefaultExt = ".alm";
-            SaveFileDialog.Filter = "Alarm History File (.alm)|*.alm";
+            SaveFileDialog saveFileDialog = new SaveFileDialog();
+            saveFileDialog.Title = "Please select a location to save the file";
+            saveFileDialog.FileName = "Untitled";
+            saveFileDialog.DefaultExt = ".alm";
+            saveFileDialog.Filter = "Alarm History File (.alm)|*.alm";
 
-            if (SaveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                StreamWriter sw = new StreamWriter(SaveFileDialog.FileName);
+                StreamWriter sw = new StreamWriter(saveFileDialog.FileName);
                 sw.WriteLine(content);
                 sw.Close();
 
@@ -269,16 +269,16 @@ namespace ZalvaVio_2
         {
             // Only .dtr files are offered. The file is read twice: once to verify the checksum and
             // once to load the values.
-            OpenFileDialog OpenFileDialog = new OpenFileDialog();
-            OpenFileDialog.Title = "Please select a valid settings file to load";
-            OpenFileDialog.Filter = "Lookout DT Radio Settings|*.dtr";
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.Title = "Please select a valid settings file to load";
+            openFileDialog.Filter = "Lookout DT Radio Settings|*.dtr";
 
-            if (OpenFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                System.IO.StreamReader sr = new StreamReader(OpenFileDialog.FileName);
+                System.IO.StreamReader sr = new StreamReader(openFileDialog.FileName);
 
                 // Get the number of lines
-                int length = File.ReadLines(OpenFileDialog.FileName).Count() - 1;
+                int length = File.ReadLines(openFileDialog.FileName).Count() - 1;
 
                 // Compute checksum
                 byte computedChk = 0, value;
@@ -349,16 +349,16 @@ namespace ZalvaVio_2
 
             // Reads the .lps layout: system values, holidays, then the 8 x 48 schedule. Values.gain
             // is left as it was.
-            OpenFileDialog OpenFileDialog = new OpenFileDialog();
-            OpenFileDialog.Title = "Please select a valid settings file to load";
-            OpenFileDialog.Filter = "Lookout DOS Settings|*.lps";
+            OpenFileDialog openFileDialog = new OpenFileDialog();
+            openFileDialog.Title = "Please select a valid settings file to load";
+            openFileDialog.Filter = "Lookout DOS Settings|*.lps";
 
-            if (OpenFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                System.IO.StreamReader sr = new StreamReader(OpenFileDialog.FileName);
+                System.IO.StreamReader sr = new StreamReader(openFileDialog.FileName);
 
                 // Get the number of lines to read
-                int length = File.ReadLines(OpenFileDialog.FileName).Count() - 1;
+                int length = File.ReadLines(openFileDialog.FileName).Count() - 1;
 
                 // Compute checksum
                 byte computedChk = 0, value;
@@ -460,15 +460,15 @@ namespace ZalvaVio_2
 
             // The checksum is computed before the dialog opens, so it reflects Values at the
             // moment the save was requested.
-            SaveFileDialog SaveFileDialog = new SaveFileDialog();
-            SaveFileDialog.Title = "Please select a location to save the file";
-            SaveFileDialog.FileName = "Untitled";
-            SaveFileDialog.DefaultExt = ".dtr";
-            SaveFileDialog.Filter = "Lookout DT Radio Settings|*.dtr";
+            SaveFileDialog saveFileDialog = new SaveFileDialog();
+            saveFileDialog.Title = "Please select a location to save the file";
+            saveFileDialog.FileName = "Untitled";
+            saveFileDialog.DefaultExt = ".dtr";
+            saveFileDialog.Filter = "Lookout DT Radio Settings|*.dtr";
 
-            if (SaveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                StreamWriter sw = new StreamWriter(SaveFileDialog.FileName);
+                StreamWriter sw = new StreamWriter(saveFileDialog.FileName);
                 sw.WriteLine(content);
                 sw.Close();
 

@@ -923,10 +923,10 @@ namespace ZalvaVio_2 {
         /// </summary>
         private void sensitivityComboChange(object sender, SelectionChangedEventArgs e) {
             ComboBox comboBox = sender as ComboBox;
-            object foo = comboBox.ReadLocalValue(Grid.RowProperty);
+            object row = comboBox.ReadLocalValue(Grid.RowProperty);
             int currentbit; 
-            if (foo == DependencyProperty.UnsetValue) currentbit = 0;
-            else currentbit = (int)foo;
+            if (row == DependencyProperty.UnsetValue) currentbit = 0;
+            else currentbit = (int)row;
             // The second bit of the pair must be written together with the first. Selecting High
             // clears both bits; Med and Low each set exactly one.
             int nextbit = currentbit + 1;

@@ -311,17 +311,17 @@ namespace ZalvaVio_2
             }
             all_text += "End of List";
 
-            System.Windows.Forms.SaveFileDialog xact_dialog = new System.Windows.Forms.SaveFileDialog ();
-            xact_dialog.Title = "Please select a location to save the file";
-            xact_dialog.FileName = "Untitled";
-            xact_dialog.DefaultExt = ".alm";
-            xact_dialog.Filter = "Alarm History File (.alm)|*.alm";
+            System.Windows.Forms.SaveFileDialog file_dialog = new System.Windows.Forms.SaveFileDialog ();
+            file_dialog.Title = "Please select a location to save the file";
+            file_dialog.FileName = "Untitled";
+            file_dialog.DefaultExt = ".alm";
+            file_dialog.Filter = "Alarm History File (.alm)|*.alm";
 
-            if (xact_dialog.ShowDialog () == System.Windows.Forms.DialogResult.OK)
+            if (file_dialog.ShowDialog () == System.Windows.Forms.DialogResult.OK)
             {
-                StreamWriter xact_file = new StreamWriter (xact_dialog.FileName);
-                xact_file.WriteLine (all_text);
-                xact_file.Close ();
+                StreamWriter alarm_file = new StreamWriter (file_dialog.FileName);
+                alarm_file.WriteLine (all_text);
+                alarm_file.Close ();
                 MessageBox.Show ("The file has been saved successfully.", "File Save Success", MessageBoxButton.OK, MessageBoxImage.Asterisk);
             }
         }
@@ -520,17 +520,17 @@ namespace ZalvaVio_2
 
             temp += chksum_string;
 
-            System.Windows.Forms.SaveFileDialog xact_dialog = new System.Windows.Forms.SaveFileDialog ();
-            xact_dialog.Title = "Please select a location to save the file";
-            xact_dialog.FileName = "Untitled";
-            xact_dialog.DefaultExt = ".disr";
-            xact_dialog.Filter = "Dispatcher Radio Settings|*.disr";
+            System.Windows.Forms.SaveFileDialog file_dialog = new System.Windows.Forms.SaveFileDialog ();
+            file_dialog.Title = "Please select a location to save the file";
+            file_dialog.FileName = "Untitled";
+            file_dialog.DefaultExt = ".disr";
+            file_dialog.Filter = "Dispatcher Radio Settings|*.disr";
 
-            if (xact_dialog.ShowDialog () == System.Windows.Forms.DialogResult.OK)
+            if (file_dialog.ShowDialog () == System.Windows.Forms.DialogResult.OK)
             {
-                StreamWriter xact_file = new StreamWriter (xact_dialog.FileName);
-                xact_file.WriteLine (temp);
-                xact_file.Close ();
+                StreamWriter config_file = new StreamWriter (file_dialog.FileName);
+                config_file.WriteLine (temp);
+                config_file.Close ();
                 MessageBox.Show ("The file has been saved successfully.", "File Save Success", MessageBoxButton.OK, MessageBoxImage.Asterisk);
             }
         }
@@ -543,11 +543,11 @@ namespace ZalvaVio_2
             string the_file = "";
             string time = DateTime.Now.ToString ();
             string sysname = General.getSysName (Values.system);
-            string month;
-            string day;
+            string id1;
+            string id2;
             string version;
             string battery;
-            string dbtemp;
+            string two_digits;
 
             the_file += sysname + " Setup - " + time + "\r\n\r\n";
             the_file += "Command-time / Alarm holdoff interval is " + Values.sysval[0] + " seconds\r\n";
@@ -584,22 +584,22 @@ namespace ZalvaVio_2
 
             the_file += "Password security: " + password + "\r\n";
 
-            month = Values.sysval[7].ToString ();
-            day = Values.sysval[8].ToString ();
+            id1 = Values.sysval[7].ToString ();
+            id2 = Values.sysval[8].ToString ();
 
-            if (month.Length == 1)
-                month = "0" + month;
-            if (day.Length == 1)
-                day = "0" + day;
+            if (id1.Length == 1)
+                id1 = "0" + id1;
+            if (id2.Length == 1)
+                id2 = "0" + id2;
 
-            the_file += "Identification number is " + month + day + "\r\n";
+            the_file += "Identification number is " + id1 + id2 + "\r\n";
 
-            dbtemp = Values.sysval[10].ToString ();
+            two_digits = Values.sysval[10].ToString ();
 
-            if (dbtemp.Length == 1)
-                dbtemp = "0" + dbtemp;
+            if (two_digits.Length == 1)
+                two_digits = "0" + two_digits;
 
-            the_file += "The time is currently " + Values.sysval[9] + ":" + dbtemp + "\r\n";
+            the_file += "The time is currently " + Values.sysval[9] + ":" + two_digits + "\r\n";
             the_file += "The date is currently " + Values.sysval[11] + "/" + Values.sysval[12] + "/" + Values.sysval[13] + "\r\n";
             the_file += "The radio type is " + Values.sysval[14] + "\r\n";
 
@@ -610,20 +610,20 @@ namespace ZalvaVio_2
                 the_file += "The housekeeping interval is every " + Values.sysval[15] / 2 + " hours, between " + Values.sysval[16] + ":00 and " + Values.sysval[17] + ":00\r\n";
 
             version = Values.sysval[18].ToString ();
-            dbtemp = Values.sysval[19].ToString ();
-            if (dbtemp.Length == 1)
-                dbtemp = "0" + dbtemp;
+            two_digits = Values.sysval[19].ToString ();
+            if (two_digits.Length == 1)
+                two_digits = "0" + two_digits;
 
-            var software_ver = version + "." + dbtemp;
+            var software_ver = version + "." + two_digits;
             the_file += "Software version is " + software_ver + "\r\n";
 
             battery = Values.sysval[20].ToString ();
-            dbtemp = Values.sysval[21].ToString ();
-            if (dbtemp.Length == 1)
-                dbtemp = "0" + dbtemp;
+            two_digits = Values.sysval[21].ToString ();
+            if (two_digits.Length == 1)
+                two_digits = "0" + two_digits;
 
-            var battary_volt = battery + "." + dbtemp;
-            the_file += "Battery voltage is " + battary_volt + "\r\n";
+            var battery_volt = battery + "." + two_digits;
+            the_file += "Battery voltage is " + battery_volt + "\r\n";
 
             the_file += "Record time left is " + Values.sysval[27] + " seconds\r\n";
 
@@ -671,8 +671,8 @@ namespace ZalvaVio_2
             if (dialog.ShowDialog () == System.Windows.Forms.DialogResult.OK)
             {
                 StreamReader sr = new StreamReader (location);
-                PrinterDocument lprnDoc = new PrinterDocument (sr, dialog.PrinterSettings);
-                lprnDoc.print ();
+                PrinterDocument document = new PrinterDocument (sr, dialog.PrinterSettings);
+                document.print ();
             }
         }
     }

@@ -1003,15 +1003,15 @@ namespace ZalvaVio_2
 
             // The ID is two bytes of two decimal digits each. For example, 12 and 5 show as
             // "1205".
-            String highLow = Values.sysval[7] + "";
-            String low = Values.sysval[8] + "";
+            String idnumFirst = Values.sysval[7] + "";
+            String idnumSecond = Values.sysval[8] + "";
 
-            if (highLow.Length == 1)
-                highLow = "0" + highLow;
-            if (low.Length == 1)
-                low = "0" + low;
+            if (idnumFirst.Length == 1)
+                idnumFirst = "0" + idnumFirst;
+            if (idnumSecond.Length == 1)
+                idnumSecond = "0" + idnumSecond;
 
-            id_num.Text = highLow + low;
+            id_num.Text = idnumFirst + idnumSecond;
 
             String highVolt = Values.sysval[20] + "";
             String lowVolt = Values.sysval[21] + "";
@@ -2704,16 +2704,16 @@ namespace ZalvaVio_2
                 Values.sysval[8] = 1;
             }
 
-            String highLow = Values.sysval[7] + "";
-            String low = Values.sysval[8] + "";
+            String idnumFirst = Values.sysval[7] + "";
+            String idnumSecond = Values.sysval[8] + "";
 
-            if (highLow.Length == 1)
-                highLow = "0" + highLow;
+            if (idnumFirst.Length == 1)
+                idnumFirst = "0" + idnumFirst;
 
-            if (low.Length == 1)
-                low = "0" + low;
+            if (idnumSecond.Length == 1)
+                idnumSecond = "0" + idnumSecond;
 
-            id_num.Text = highLow + low;
+            id_num.Text = idnumFirst + idnumSecond;
         }
 
         private void alarm_holdoff_SelectionChanged(object sender, SelectionChangedEventArgs e)
