@@ -1053,12 +1053,9 @@ namespace ZalvaVio_2
                                 i++;
                             }
 
-                            byte temp_1 = Values.sysval[24];
-                            byte temp_2 = Values.sysval[25];
                             // The password is two bytes, high byte first. For example, 18 and 52
                             // give 18 * 256 + 52 = 4660.
-                            int temp = (temp_1 * 256) + temp_2;
-                            Values.password = temp;
+                            Values.password = Values.sysval[24] * 256 + Values.sysval[25];
 
                             // When this flag is 1, the window waits at the password area instead
                             // of finishing the connection, and Global.connected stays false.

@@ -1241,12 +1241,9 @@ namespace ZalvaVio_2
                                 storeData(i, (Byte)iVal);
                                 i++;
                             }
-                            byte p1 = Values.sysval[24];
-                            byte p2 = Values.sysval[25];
                             // The password comes from two sysval bytes with sysval[24] as the high
                             // byte. For example, 0x12 and 0x34 give 0x12 * 256 + 0x34 = 4660.
-                            int p3 = p1 * 256 + p2;
-                            Values.password = p3;
+                            Values.password = Values.sysval[24] * 256 + Values.sysval[25];
 
                             // When sysval[6] is 1 the settings stay hidden behind the password
                             // prompt. Otherwise the window is filled in and marked connected at

@@ -1384,12 +1384,9 @@ namespace ZalvaVio_2
                                 i++;
                             }
 
-                            byte one = Values.sysval[24];
-                            byte two = Values.sysval[25];
                             // The password is a big-endian pair. For example, sysval[24] = 4 and
                             // sysval[25] = 210 give 4 * 256 + 210 = 1234.
-                            int res = (one * 256) + two;
-                            Values.password = res;
+                            Values.password = Values.sysval[24] * 256 + Values.sysval[25];
 
                             // When sysval[6] is 1, the connection waits for the password area
                             // instead of finishing here.

@@ -364,18 +364,9 @@ namespace ZalvaVio_2
                             // are kept when it is stored back.
                             BitArray bitsTo = General.readByte(Values.gain[i2, j]);
 
-                            bool valueTo = bitsTo[copyTo - 10];
-                            if (valueFrom)
-                            {
-                                valueTo = true;
-                            }
-                            else
-                            {
-                                valueTo = false;
-                            }
                             // For targets above 7, the bit index is copyTo - 10, while sources
                             // above 7 are read at copyFrom - 8.
-                            bitsTo[copyTo - 10] = valueTo;
+                            bitsTo[copyTo - 10] = valueFrom;
                             // Stores the whole byte back into Values.gain for day i2 and slot j.
                             General.storeByteGain(bitsTo, i2, j);
                         }
@@ -392,16 +383,7 @@ namespace ZalvaVio_2
 
                             BitArray bitsTo = General.readByte(Values.gain[i2, j]);
 
-                            bool valueTo = bitsTo[copyTo - 10];
-                            if (valueFrom)
-                            {
-                                valueTo = true;
-                            }
-                            else
-                            {
-                                valueTo = false;
-                            }
-                            bitsTo[copyTo - 10] = valueTo;
+                            bitsTo[copyTo - 10] = valueFrom;
                             General.storeByteGain(bitsTo, i2, j);
                         }
                     }
@@ -420,16 +402,7 @@ namespace ZalvaVio_2
 
                             BitArray bitsTo = General.readByte(Values.schedule[i2, j]);
 
-                            bool valueTo = bitsTo[copyTo];
-                            if (valueFrom)
-                            {
-                                valueTo = true;
-                            }
-                            else
-                            {
-                                valueTo = false;
-                            }
-                            bitsTo[copyTo] = valueTo;
+                            bitsTo[copyTo] = valueFrom;
                             // Stores the whole byte back into Values.schedule for day i2 and slot
                             // j.
                             General.storeByteSchedule(bitsTo, i2, j);
@@ -447,16 +420,7 @@ namespace ZalvaVio_2
 
                             BitArray bitsTo = General.readByte(Values.schedule[i2, j]);
 
-                            bool valueTo = bitsTo[copyTo];
-                            if (valueFrom)
-                            {
-                                valueTo = true;
-                            }
-                            else
-                            {
-                                valueTo = false;
-                            }
-                            bitsTo[copyTo] = valueTo;
+                            bitsTo[copyTo] = valueFrom;
                             General.storeByteSchedule(bitsTo, i2, j);
                         }
 
@@ -479,36 +443,15 @@ namespace ZalvaVio_2
                 for (int j = 0; j < 48; j++)
                 {
                     BitArray bitsFrom = General.readByte(Values.gain[i2, j]);
-                    bool valueFromWarm = bitsFrom[copyFrom * 2];
-                    bool valueFromStay = bitsFrom[copyFrom * 2 + 1];
+                    bool valueFromLowBit = bitsFrom[copyFrom * 2];
+                    bool valueFromHighBit = bitsFrom[copyFrom * 2 + 1];
 
                     // Source and target are the same byte, read twice so the source bits are left
                     // as they were.
                     BitArray bitsTo = General.readByte(Values.gain[i2, j]);
 
-                    bool valueToWarm = bitsTo[copyTo * 2];
-                    bool valueToStay = bitsTo[copyTo * 2 + 1];
-
-                    if (valueFromWarm)
-                    {
-                        valueToWarm = true;
-                    }
-                    else
-                    {
-                        valueToWarm = false;
-                    }
-
-                    if (valueFromStay)
-                    {
-                        valueToStay = true;
-                    }
-                    else
-                    {
-                        valueToStay = false;
-                    }
-
-                    bitsTo[copyTo * 2] = valueToWarm;
-                    bitsTo[copyTo * 2 + 1] = valueToStay;
+                    bitsTo[copyTo * 2] = valueFromLowBit;
+                    bitsTo[copyTo * 2 + 1] = valueFromHighBit;
 
                     // When copyFrom equals copyTo, the byte is written back unchanged.
                     General.storeByteGain(bitsTo, i2, j);
