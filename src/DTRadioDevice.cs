@@ -33,7 +33,6 @@ namespace ZalvaVio_2
         /// Holds one whole read of 2630 bytes. The index is j * 10 + i, filled in windowLoop.
         /// </summary>
         private int[] values = new int[2630];//used to receive data
-        private int prevI = 0;//used to hold the positino of i
         private int j1 = 0;//used to keep track of schedule when storing data
         private int j2 = 0;//used to keep track of gain when storing data
 
@@ -138,7 +137,7 @@ namespace ZalvaVio_2
                         {
                             return;
                         }
-                        i = 0;///reset counter
+                        i = 0;//reset counter
                         if (cancelWorkerCheck())
                         {
                             return;

@@ -207,9 +207,9 @@ namespace ZalvaVio_2
         }
         #endregion 
 
-        #region LOAD DEFAULT VALUES
+        #region DISP SYSTEM VALUES
         /// <summary>
-        /// Default values for the display model. Compared with the agent defaults, they differ in
+        /// Default values for the Dispatcher model. Compared with the agent defaults, they differ in
         /// schedule, gain, messages and several sysval bytes.
         /// </summary>
         public static void setupDispValues()
