@@ -10,8 +10,8 @@ namespace ZalvaVio_2
         protected override void OnStartup (StartupEventArgs e)
         {
             // Home is shown modally here, so startup stays blocked until that window closes.
-            Home homeWindows = new Home ();
-            homeWindows.ShowDialog ();
+            Home homeWindow = new Home ();
+            homeWindow.ShowDialog ();
         }
     }
 }

@@ -18,9 +18,7 @@ namespace ZalvaVio_2
         {
 
             byte[] bytes = { b };
-            BitArray bitArray = new BitArray(bytes);
-
-            return bitArray;
+            return new BitArray(bytes);
         }
 
         /// <summary>
@@ -65,18 +63,18 @@ namespace ZalvaVio_2
         public static void variableComboCheck(int val, int [] accepted, ComboBox cb)
         {
             int pos = 0;
-            bool newFound = false;
+            bool found = false;
             foreach (int i in accepted)
             {
                 if (val == i)
                 {
-                    newFound = true;
+                    found = true;
                     break;
                 }
                 pos++;
             }
 
-            if (!newFound)
+            if (!found)
             {
                 cb.Items.Add(val.ToString());
                 cb.SelectedIndex = cb.Items.Count - 1;
@@ -95,18 +93,18 @@ namespace ZalvaVio_2
         public static void variableComboCheckStrict(int val, int[] accepted, ComboBox cb)
         {
             int pos = 0;
-            bool newFound = false;
+            bool found = false;
             foreach (int i in accepted)
             {
                 if (val == i)
                 {
-                    newFound = true;
+                    found = true;
                     break;
                 }
                 pos++;
             }
 
-            if (!newFound)
+            if (!found)
             {
                 cb.SelectedIndex = 0;
             }
@@ -133,14 +131,12 @@ namespace ZalvaVio_2
             try
             {
                 // Any error while listing the ports gives back an empty array instead of throwing.
-                string[] ports = System.IO.Ports.SerialPort.GetPortNames();
-                return ports;
+                return System.IO.Ports.SerialPort.GetPortNames();
             }
 
             catch
             {
-                String[] ports = new String[0];
-                return ports;
+                return new String[0];
             }
         }
 

@@ -61,8 +61,7 @@ namespace ZalvaVio_2 {
 
         //Updates the time based upon throttle on setTime.
         public void timeUpdate(object sender, EventArgs e) {
-            String sys = "Time: " + DateTime.Now.ToString("HH:mm:ss");
-            homeTime.Text = sys;
+            homeTime.Text = "Time: " + DateTime.Now.ToString("HH:mm:ss");
         }
 
         //Feature not Usable message.
