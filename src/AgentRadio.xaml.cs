@@ -1956,33 +1956,33 @@ namespace ZalvaVio_2
             }
             else if (printAlarms.IsChecked == true)
             {
-                Window temp = Application.Current.MainWindow;
+                Window prevWin = Application.Current.MainWindow;
                 // Printing runs with this window as the application's main window, and the
                 // previous main window is put back afterwards.
                 Application.Current.MainWindow = this; 
                 GeneralFile.printAlarms();
-                Application.Current.MainWindow = temp;
+                Application.Current.MainWindow = prevWin;
             }
             else if (printVoltage.IsChecked == true)
             {
-                Window temp = Application.Current.MainWindow;
+                Window prevWin = Application.Current.MainWindow;
                 Application.Current.MainWindow = this; 
                 GeneralFile.printVoltage();
-                Application.Current.MainWindow = temp;
+                Application.Current.MainWindow = prevWin;
             }
             else if (printErrors.IsChecked == true)
             {
-                Window temp = Application.Current.MainWindow;
+                Window prevWin = Application.Current.MainWindow;
                 Application.Current.MainWindow = this; 
                 GeneralFile.printErrors();
-                Application.Current.MainWindow = temp;
+                Application.Current.MainWindow = prevWin;
             }
             else if (printSettings.IsChecked == true)
             {
-                Window temp = Application.Current.MainWindow;
+                Window prevWin = Application.Current.MainWindow;
                 Application.Current.MainWindow = this; 
                 file.printAgentRConfig();
-                Application.Current.MainWindow = temp;
+                Application.Current.MainWindow = prevWin;
             }
 
             

@@ -843,7 +843,7 @@ namespace ZalvaVio_2 {
             // source is the TabControl itself are real tab switches.
             if (e.Source is TabControl) {
                 TabControl tb = sender as TabControl;
-                int todo = tb.SelectedIndex;
+                int tabIndex = tb.SelectedIndex;
                 
                 // While a message operation is running, the Messages tab (index 3) stays selected.
                 // While any other device operation is running, the Connect tab (index 8) stays
@@ -857,18 +857,18 @@ namespace ZalvaVio_2 {
                 }else{
                     // Gain and Schedule are redrawn each time their tab is shown, so edits made
                     // elsewhere, such as a file load or a copy, show up.
-                    if (todo == 1) {
+                    if (tabIndex == 1) {
                         updateGain();
                         e.Handled = true;
                     }
-                    if (todo == 2) {
+                    if (tabIndex == 2) {
                         updateSchedule();
                         e.Handled = true;
                     }
-                    if (todo == 3) {
+                    if (tabIndex == 3) {
                         updateMessages();
                         e.Handled = true;
-                    }else if(todo == 8){
+                    }else if(tabIndex == 8){
                         // The port list is refreshed only while disconnected, so the open port
                         // stays listed and selected.
                         if(!Global.connected) setupConnect();

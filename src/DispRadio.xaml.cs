@@ -2865,35 +2865,35 @@ namespace ZalvaVio_2
             else if (printAlarms.IsChecked == true)
             {
                 // MainWindow is pointed at this window only for the print call, then restored.
-                Window par = Application.Current.MainWindow;
+                Window prevWin = Application.Current.MainWindow;
                 Application.Current.MainWindow = this;
 
                 GeneralFile.printAlarms();
-                Application.Current.MainWindow = par;     
+                Application.Current.MainWindow = prevWin;     
             }
             else if (printVoltage.IsChecked == true)
             {
-                Window par = Application.Current.MainWindow;
+                Window prevWin = Application.Current.MainWindow;
                 Application.Current.MainWindow = this;
 
                 GeneralFile.printVoltage();
-                Application.Current.MainWindow = par;
+                Application.Current.MainWindow = prevWin;
             }
             else if (printErrors.IsChecked == true)
             {
-                Window par = Application.Current.MainWindow;
+                Window prevWin = Application.Current.MainWindow;
                 Application.Current.MainWindow = this;
 
                 GeneralFile.printErrors();
-                Application.Current.MainWindow = par;
+                Application.Current.MainWindow = prevWin;
             }
             else if (printSettings.IsChecked == true)
             {
-                Window par = Application.Current.MainWindow;
+                Window prevWin = Application.Current.MainWindow;
                 Application.Current.MainWindow = this;
 
                 file.printDispRConfig();
-                Application.Current.MainWindow = par;
+                Application.Current.MainWindow = prevWin;
             }
         }
 
@@ -3030,8 +3030,8 @@ namespace ZalvaVio_2
         {
             // The selected item is a zone number, and 1 is subtracted from it. For example, zone 3
             // gives 2 and zone 11 gives 10.
-            int ZoneToCopyInto = Convert.ToInt32(zone_copy.SelectedItem) - 1;
-            Schedule.copySchedule(zone_draw.SelectedIndex, ZoneToCopyInto);
+            int zoneToCopyInto = Convert.ToInt32(zone_copy.SelectedItem) - 1;
+            Schedule.copySchedule(zone_draw.SelectedIndex, zoneToCopyInto);
         }
 
         private void zone_draw_SelectionChanged(object sender, SelectionChangedEventArgs e)
