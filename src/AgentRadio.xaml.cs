@@ -1259,12 +1259,10 @@ namespace ZalvaVio_2
         //for sequence generation
         public byte[] buildPlaySeqCommand(int source, int key)
         {
-            int value = 0;
-            value = source;
-            byte endByte = 1;
+            int value = source;
             // Key is 0 for the first message of a sequence, 1 for a middle one and 2 for the last.
             // A key of 0 goes out as 10, like a zero digit.
-            endByte = (byte)key;
+            byte endByte = (byte)key;
             endByte = (endByte == 0) ? (byte)10 : endByte;
             byte[] build;
             if (value > 99)

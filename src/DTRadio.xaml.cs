@@ -1251,14 +1251,12 @@ namespace ZalvaVio_2 {
         }
 
         public byte[] buildPlaySeqCommand(int source, int key) {
-            int dest = 0;
-            dest = source;
+            int dest = source;
 
             // The key byte marks the entry's place in a sequence: 0 for the first, 1 for the
             // middle, 2 for the last. Like a digit, 0 is sent as 10. It follows the digits, at
             // byte 6, 7 or 8 depending on how many digits there are.
-            byte eom = 1;
-            eom = (byte)key;
+            byte eom = (byte)key;
             eom = (eom == 0) ? (byte)10 : eom;
 
             byte[] cmd;
@@ -1593,12 +1591,12 @@ namespace ZalvaVio_2 {
                     // The field accepts digits only (passChange), and the new password must not be
                     // empty. The value is split into a high byte and a low byte. Example: 1234 →
                     // sysval[24] = 4, sysval[25] = 210.
-                    int temp = Convert.ToInt32(passnew0.Password);
-                    Values.password = temp;
-                    byte num1 = (byte)(temp / 256);
-                    byte num2 = (byte)(temp - (num1 * 256));
-                    Values.sysval[24] = num1;
-                    Values.sysval[25] = num2;
+                    int newPass = Convert.ToInt32(passnew0.Password);
+                    Values.password = newPass;
+                    byte newPassFirst = (byte)(newPass / 256);
+                    byte newPassSecond = (byte)(newPass - (newPassFirst * 256));
+                    Values.sysval[24] = newPassFirst;
+                    Values.sysval[25] = newPassSecond;
                     System.Windows.MessageBox.Show("Your password has been succesfully changed to: "+passnew0.Password, "Password Change", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                     passold.Password = "";
                     passnew0.Password = "";

@@ -2170,11 +2170,9 @@ namespace ZalvaVio_2
         /// </summary>
         public Byte[] buildPlaySeqCommand(int source, int key)
         {
-            int sourceUsed = 0;
-            sourceUsed = source;
+            int sourceUsed = source;
             
-            Byte keyUsed = 1;
-            keyUsed = (byte)key;
+            Byte keyUsed = (byte)key;
 
             keyUsed = keyUsed == 0 ? (byte)10 : keyUsed;
 
