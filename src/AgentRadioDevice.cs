@@ -769,22 +769,15 @@ namespace ZalvaVio_2
                 byte[] temp = new byte[1];
                 temp[0] = Values.sysval[iteration - 1];
 
-                try
+                // A failed write or read throws and ends the send at once: windowLoop's catch
+                // resets the sequence and reports the failure.
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(temp, 0, 1);
-                        // Each byte written is answered by one byte from the device. The last
-                        // answer, read at iteration 658, is compared with Global.finished by the
-                        // caller.
-                        result = (byte)port.BaseStream.ReadByte();
-                    }
-                }
-                catch
-                {
-                    // A failed write or read ends the send at once: windowLoop's catch resets the
-                    // sequence and reports the failure.
-                    throw;
+                    port.BaseStream.Write(temp, 0, 1);
+                    // Each byte written is answered by one byte from the device. The last
+                    // answer, read at iteration 658, is compared with Global.finished by the
+                    // caller.
+                    result = (byte)port.BaseStream.ReadByte();
                 }
             }
             if (iteration > 50 && iteration < 79)
@@ -792,17 +785,10 @@ namespace ZalvaVio_2
                 byte[] temp = new byte[1];
                 temp[0] = Values.holidays[iteration - 51];
 
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(temp, 0, 1);
-                        result = (byte)port.BaseStream.ReadByte();
-                    }
-                }
-                catch
-                {
-                    throw;
+                    port.BaseStream.Write(temp, 0, 1);
+                    result = (byte)port.BaseStream.ReadByte();
                 }
             }
             if (iteration > 78 && iteration < 463)
@@ -813,17 +799,10 @@ namespace ZalvaVio_2
                 byte[] temp = new byte[1];
                 temp[0] = Values.schedule[row, col];
 
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(temp, 0, 1);
-                        result = (byte)port.BaseStream.ReadByte();
-                    }
-                }
-                catch
-                {
-                    throw;
+                    port.BaseStream.Write(temp, 0, 1);
+                    result = (byte)port.BaseStream.ReadByte();
                 }
             }
             if (iteration > 462 && iteration < 658)
@@ -834,31 +813,17 @@ namespace ZalvaVio_2
                 byte[] temp = new byte[1];
                 temp[0] = Values.messages[row, col];
 
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(temp, 0, 1);
-                        result = (byte)port.BaseStream.ReadByte();
-                    }
-                }
-                catch
-                {
-                    throw;
+                    port.BaseStream.Write(temp, 0, 1);
+                    result = (byte)port.BaseStream.ReadByte();
                 }
             }
             if (iteration == 658)
             {
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        result = (byte)port.BaseStream.ReadByte();
-                    }
-                }
-                catch
-                {
-                    throw;
+                    result = (byte)port.BaseStream.ReadByte();
                 }
             }
             return result;

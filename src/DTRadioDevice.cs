@@ -916,17 +916,10 @@ namespace ZalvaVio_2
             {
                 byte[] temp = new byte[1];
                 temp[0] = Values.sysval[iteration - 1];
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(temp, 0, 1);
-                        responseVal = (byte)port.BaseStream.ReadByte();
-                    }
-                }
-                catch
-                {
-                    throw;
+                    port.BaseStream.Write(temp, 0, 1);
+                    responseVal = (byte)port.BaseStream.ReadByte();
                 }
             }
 
@@ -935,17 +928,10 @@ namespace ZalvaVio_2
             {
                 byte[] temp = new byte[1];
                 temp[0] = Values.holidays[iteration - 51];
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(temp, 0, 1);
-                        responseVal = (byte)port.BaseStream.ReadByte();
-                    }
-                }
-                catch
-                {
-                    throw;
+                    port.BaseStream.Write(temp, 0, 1);
+                    responseVal = (byte)port.BaseStream.ReadByte();
                 }
             }
 
@@ -977,17 +963,10 @@ namespace ZalvaVio_2
                     j2++;
                 }
 
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(temp, 0, 1);
-                        responseVal = (byte)port.BaseStream.ReadByte();
-                    }
-                }
-                catch
-                {
-                    throw;
+                    port.BaseStream.Write(temp, 0, 1);
+                    responseVal = (byte)port.BaseStream.ReadByte();
                 }
                 Debug.WriteLine(temp[0].ToString());
             }
@@ -1000,33 +979,19 @@ namespace ZalvaVio_2
 
                 byte[] temp = new byte[1];
                 temp[0] = Values.messages[row, j];
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(temp, 0, 1);
-                        responseVal = (byte)port.BaseStream.ReadByte();
-                    }
-                }
-                catch
-                {
-                    throw;
+                    port.BaseStream.Write(temp, 0, 1);
+                    responseVal = (byte)port.BaseStream.ReadByte();
                 }
             }
 
             //Close-Out Byte
             if (iteration == 1042)
             {
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        responseVal = (byte)port.BaseStream.ReadByte();
-                    }
-                }
-                catch
-                {
-                    throw;
+                    responseVal = (byte)port.BaseStream.ReadByte();
                 }
             }
 

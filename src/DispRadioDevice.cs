@@ -1009,28 +1009,20 @@ namespace ZalvaVio_2
             if (iteration < 51 && iteration > 0)
             {
                 byte[] i = new byte[1]; i[0] = Values.sysval[iteration - 1];
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(i, 0, 1);
-                        buff = (byte)port.BaseStream.ReadByte();
-                    }
+                    port.BaseStream.Write(i, 0, 1);
+                    buff = (byte)port.BaseStream.ReadByte();
                 }
-                catch { throw; }
             }
             else if (iteration < 79 && iteration > 50)
             {
                 byte[] i = new byte[1]; i[0] = Values.holidays[iteration - 51];
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(i, 0, 1);
-                        buff = (byte)port.BaseStream.ReadByte();
-                    }
+                    port.BaseStream.Write(i, 0, 1);
+                    buff = (byte)port.BaseStream.ReadByte();
                 }
-                catch { throw; }
             }
             else if (iteration < 847 && iteration > 78)
             {
@@ -1048,15 +1040,11 @@ namespace ZalvaVio_2
                     int rem = it - (row * 48);
 
                     byte[] i = new byte[1]; i[0] = Values.schedule[row, rem];
-                    try
+                    if (port.BaseStream.CanWrite)
                     {
-                        if (port.BaseStream.CanWrite)
-                        {
-                            port.BaseStream.Write(i, 0, 1);
-                            buff = (byte)port.BaseStream.ReadByte();
-                        }
+                        port.BaseStream.Write(i, 0, 1);
+                        buff = (byte)port.BaseStream.ReadByte();
                     }
-                    catch { throw; }
                 }
                 else
                 {
@@ -1070,15 +1058,11 @@ namespace ZalvaVio_2
                     int rem = it - (row * 48);
 
                     byte[] i = new byte[1]; i[0] = Values.gain[row, rem];
-                    try
+                    if (port.BaseStream.CanWrite)
                     {
-                        if (port.BaseStream.CanWrite)
-                        {
-                            port.BaseStream.Write(i, 0, 1);
-                            buff = (byte)port.BaseStream.ReadByte();
-                        }
+                        port.BaseStream.Write(i, 0, 1);
+                        buff = (byte)port.BaseStream.ReadByte();
                     }
-                    catch { throw; }
                 }
             }
             else if (iteration < 1267 && iteration > 846)
@@ -1087,15 +1071,11 @@ namespace ZalvaVio_2
                 int rem = (iteration - 847) - (row * 15);
 
                 byte[] i = new byte[1]; i[0] = Values.messages[row, rem];
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(i, 0, 1);
-                        buff = (byte)port.BaseStream.ReadByte();
-                    }
+                    port.BaseStream.Write(i, 0, 1);
+                    buff = (byte)port.BaseStream.ReadByte();
                 }
-                catch { throw; }
             }
             else if (iteration < 1315 && iteration > 1266)
             {
@@ -1103,28 +1083,20 @@ namespace ZalvaVio_2
                 int rem = (iteration - 1267) - (row * 4);
 
                 byte[] i = new byte[1]; i[0] = Values.analysis[row, rem];
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(i, 0, 1);
-                        buff = (byte)port.BaseStream.ReadByte();
-                    }
+                    port.BaseStream.Write(i, 0, 1);
+                    buff = (byte)port.BaseStream.ReadByte();
                 }
-                catch { throw; }
             }
             else if (iteration < 1328 && iteration > 1314)
             {
                 byte[] i = new byte[1]; i[0] = Values.relays[iteration - 1315];
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(i, 0, 1);
-                        buff = (byte)port.BaseStream.ReadByte();
-                    }
+                    port.BaseStream.Write(i, 0, 1);
+                    buff = (byte)port.BaseStream.ReadByte();
                 }
-                catch { throw; }
             }
             else if (iteration < 1344 && iteration > 1327)
             {
@@ -1132,28 +1104,20 @@ namespace ZalvaVio_2
                 int rem = (iteration - 1328) - (row * 2);
 
                 byte[] i = new byte[1]; i[0] = Values.relay_times[row, rem];
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        port.BaseStream.Write(i, 0, 1);
-                        buff = (byte)port.BaseStream.ReadByte();
-                    }
+                    port.BaseStream.Write(i, 0, 1);
+                    buff = (byte)port.BaseStream.ReadByte();
                 }
-                catch { throw; }
             }
             else if (iteration == 1344)
             {
                 // Last step of the send. It reads the reply that windowLoop compares with
                 // Global.finished.
-                try
+                if (port.BaseStream.CanWrite)
                 {
-                    if (port.BaseStream.CanWrite)
-                    {
-                        buff = (byte)port.BaseStream.ReadByte();
-                    }
+                    buff = (byte)port.BaseStream.ReadByte();
                 }
-                catch { throw; }
             }
             return buff;
         }
