@@ -38,9 +38,7 @@ namespace ZalvaVio_2
         }
         public bool cancelWorkerCheck()
         {
-            if (worker.CancellationPending)
-                return true;
-            return false;
+            return worker.CancellationPending;
         }
         /// <summary>
         /// The worker is cancelled and the port closed before the box is shown, so the modal box

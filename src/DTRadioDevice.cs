@@ -70,10 +70,7 @@ namespace ZalvaVio_2
 
         public bool cancelWorkerCheck()
         {
-            if (worker.CancellationPending)
-                return true;
-            else
-                return false;
+            return worker.CancellationPending;
         }
 
         /// <summary>

@@ -73,11 +73,7 @@ namespace ZalvaVio_2
         //Handles worker background thread to attempt to connect and checksum radio.
         public bool cancelWorkerCheck()
         {
-            if (worker.CancellationPending)
-            {
-                return true;
-            }
-            return false;
+            return worker.CancellationPending;
         }
 
         /// <summary>
